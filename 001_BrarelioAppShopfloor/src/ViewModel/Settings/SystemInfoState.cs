@@ -1,0 +1,10 @@
+namespace Brarelio.App.Shopfloor.ViewModel.Settings
+{
+    /// <summary>
+    /// Status levels shown in system info.
+    /// </summary>
+    enum SystemInfoState
+    {
+        Ok, Warning, Bad
+    }
+}
