@@ -6,7 +6,7 @@ using Brarelio.Common.Api.Client;
 using Brarelio.Common.Api.Client.Authorization;
 using Brarelio.Common.Api.Interface;
 using Brarelio.Common.Api.Interface.Authorization;
-using Brarelio.Common.Api.Interface.ExceptionIndex;
+using static Brarelio.Common.Api.Interface.ExceptionIndex;
 using Brarelio.Common.Crypto;
 
 namespace Brarelio.App.Shopfloor.Api.Client

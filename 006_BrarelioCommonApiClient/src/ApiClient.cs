@@ -9,7 +9,7 @@ using Brarelio.Common.Api.Client.Authorization;
 using Brarelio.Common.Api.Interface;
 using Brarelio.Common.Api.Interface.Authorization;
 using Brarelio.Common.Crypto;
-using Brarelio.Common.Serialization.Serialize;
+using static Brarelio.Common.Serialization.Serialize;
 
 namespace Brarelio.Common.Api.Client {
 	/// <summary>

@@ -77,7 +77,15 @@ namespace Brarelio.Common.Serialization.Json
             }
         };
 
-        public bool FromObject<T>(T? objectToSerialize, [NotNullWhen(true)] out string? json, bool optimizeReadability = false)
+        /// <param name="nullablePropertiesAsJsonNull">False leaves properties holding null out of the JSON.</param>
+        private static JsonSerializerSettings WithoutNullValues(JsonSerializerSettings settings) => new JsonSerializerSettings()
+        {
+            ContractResolver = settings.ContractResolver,
+            Converters = settings.Converters,
+            NullValueHandling = NullValueHandling.Ignore
+        };
+
+        public bool FromObject<T>(T? objectToSerialize, [NotNullWhen(true)] out string? json, bool optimizeReadability = false, bool nullablePropertiesAsJsonNull = true)
         {
             // Handle null objects.
             if (objectToSerialize == null)
@@ -88,7 +96,8 @@ namespace Brarelio.Common.Serialization.Json
 
             try
             {
-                json = JsonConvert.SerializeObject(objectToSerialize, optimizeReadability ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None, JsonSerializerSettings);
+                var settings = nullablePropertiesAsJsonNull ? JsonSerializerSettings : WithoutNullValues(JsonSerializerSettings);
+                json = JsonConvert.SerializeObject(objectToSerialize, optimizeReadability ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None, settings);
                 return true;
             }
             catch (Exception exception)
@@ -123,9 +132,9 @@ namespace Brarelio.Common.Serialization.Json
             return false;
         }
 
-        public string? FromObject<T>(T objectToSerialize, bool optimizeReadability = false)
+        public string? FromObject<T>(T objectToSerialize, bool optimizeReadability = false, bool nullablePropertiesAsJsonNull = true)
         {
-            return FromObject(objectToSerialize, out var json, optimizeReadability)
+            return FromObject(objectToSerialize, out var json, optimizeReadability, nullablePropertiesAsJsonNull)
                 ? json
                 : null;
         }
