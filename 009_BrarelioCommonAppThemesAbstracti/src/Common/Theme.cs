@@ -1,0 +1,8 @@
+namespace Brarelio.Common.App.Themes.Abstractions.Common
+{
+    public enum Theme
+    {
+        Light,
+        Dark
+    }
+}
