@@ -160,7 +160,7 @@ namespace Brarelio.App.Shopfloor
             System.Globalization.CultureInfo.CurrentCulture = cultureInfo;
             Localization.AppResources.Culture = cultureInfo;
 
-            if (Device.RuntimePlatform != "UWP")
+            if (Xamarin.Forms.Device.RuntimePlatform != "UWP")
             {
                 // Runs after the culture is set above, so it works under the chosen language
                 // rather than the previous one. Skipped on UWP.

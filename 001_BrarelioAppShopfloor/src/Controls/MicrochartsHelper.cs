@@ -4,6 +4,7 @@ using Microcharts;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
+using Entry = Microcharts.Entry;
 
 namespace Brarelio.App.Shopfloor.Controls
 {

@@ -36,10 +36,10 @@ namespace Brarelio.App.Shopfloor.Helper
 					break;
 			}
 
-			var direction = SortDirection.Asc;
+			var direction = SortDirection.Ascending;
 			if (isSortedDesc)
 			{
-				direction = SortDirection.Desc;
+				direction = SortDirection.Descending;
 			}
 
 			return new SortParameter(field, direction);

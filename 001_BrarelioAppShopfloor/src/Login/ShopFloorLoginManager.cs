@@ -76,26 +76,26 @@ namespace Brarelio.App.Shopfloor.Login
                             _EndPointManager.ServerEndpoint = urlSplit[0];
                             _EndPointManager.SiteId = urlSplit[1];
                             _OAuth2AuthorizationHandler.SetAuthUrl(_EndPointManager.AuthUrl);
-                            return UrlCheck.Success;
+                            return UrlCheck.Ok;
                         }
                         catch (Exception e)
                         {
-                            return UrlCheck.Invalid;
+                            return UrlCheck.NotSaveCredentials;
                         }
                     }
                     else
                     {
-                        return UrlCheck.InternetUnavailable;
+                        return UrlCheck.NoInternet;
                     }
                 }
                 else
                 {
-                    return UrlCheck.InvalidFormat;
+                    return UrlCheck.NotWellFormed;
                 }
             }
             else
             {
-                return UrlCheck.Empty;
+                return UrlCheck.QrEmptyOrNull;
             }
         }
 

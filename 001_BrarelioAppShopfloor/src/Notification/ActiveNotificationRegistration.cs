@@ -38,17 +38,17 @@ namespace Brarelio.App.Shopfloor.Notification
                         case BusinessLogic.Model.NotificationRegistration.Type.Custom:
                             NotificationTypes.Add(NotificationType.Custom);
                             break;
-                        case BusinessLogic.Model.NotificationRegistration.Type.DownReason:
+                        case BusinessLogic.Model.NotificationRegistration.Type.Downreasons:
                             NotificationTypes.Add(NotificationType.DownReason);
                             break;
-                        case BusinessLogic.Model.NotificationRegistration.Type.InfoLog:
+                        case BusinessLogic.Model.NotificationRegistration.Type.InfoLogs:
                             // Assumes the InfoLog list is non-null whenever the server lists
                             // Type.InfoLog; a null list here throws.
                             foreach (InfoLogType infoLogType in notificationRegistrationInfoLogTypes)
                             {
                                 switch (infoLogType)
                                 {
-                                    case InfoLogType.Alarm:
+                                    case InfoLogType.Alarms:
                                         NotificationTypes.Add(NotificationType.Alarms);
                                         break;
                                     case InfoLogType.CycleTimeFast:
@@ -57,7 +57,7 @@ namespace Brarelio.App.Shopfloor.Notification
                                     case InfoLogType.CycleTimeSlow:
                                         NotificationTypes.Add(NotificationType.CycleTimeSlow);
                                         break;
-                                    case InfoLogType.MachineLock:
+                                    case InfoLogType.MachineLockTrigger:
                                         NotificationTypes.Add(NotificationType.MachineLockTrigger);
                                         break;
                                     case InfoLogType.OrderDeliveryDateExceeds:
@@ -66,7 +66,7 @@ namespace Brarelio.App.Shopfloor.Notification
                                     case InfoLogType.ProcessValues:
                                         NotificationTypes.Add(NotificationType.ProcessValues);
                                         break;
-                                    case InfoLogType.ProductionStatus:
+                                    case InfoLogType.ProductionStatusTrigger:
                                         NotificationTypes.Add(NotificationType.ProductionStatusTrigger);
                                         break;
                                     case InfoLogType.ProgressOfOrder:
@@ -112,10 +112,10 @@ namespace Brarelio.App.Shopfloor.Notification
                     case NotificationType.ProgressOfOrder:
                     case NotificationType.ProductionStatusTrigger:
                     case NotificationType.ProcessValues:
-                        AddInfoLogType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.InfoLog);
+                        AddInfoLogType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.InfoLogs);
                         break;
                     case NotificationType.DownReason:
-                        AddInfoLogType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.DownReason);
+                        AddInfoLogType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.Downreasons);
                         break;
                     case NotificationType.Custom:
                         AddInfoLogType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.Custom);
@@ -140,7 +140,7 @@ namespace Brarelio.App.Shopfloor.Notification
                 switch (type)
                 {
                     case NotificationType.Alarms:
-                        AddInfoLogType(infoLogTypes, InfoLogType.Alarm);
+                        AddInfoLogType(infoLogTypes, InfoLogType.Alarms);
                         break;
                     case NotificationType.CycleTimeFast:
                         AddInfoLogType(infoLogTypes, InfoLogType.CycleTimeFast);
@@ -149,7 +149,7 @@ namespace Brarelio.App.Shopfloor.Notification
                         AddInfoLogType(infoLogTypes, InfoLogType.CycleTimeSlow);
                         break;
                     case NotificationType.MachineLockTrigger:
-                        AddInfoLogType(infoLogTypes, InfoLogType.MachineLock);
+                        AddInfoLogType(infoLogTypes, InfoLogType.MachineLockTrigger);
                         break;
                     case NotificationType.OrderDeliveryDateExceeds:
                         AddInfoLogType(infoLogTypes, InfoLogType.OrderDeliveryDateExceeds);
@@ -158,7 +158,7 @@ namespace Brarelio.App.Shopfloor.Notification
                         AddInfoLogType(infoLogTypes, InfoLogType.ProcessValues);
                         break;
                     case NotificationType.ProductionStatusTrigger:
-                        AddInfoLogType(infoLogTypes, InfoLogType.ProductionStatus);
+                        AddInfoLogType(infoLogTypes, InfoLogType.ProductionStatusTrigger);
                         break;
                     case NotificationType.ProgressOfOrder:
                         AddInfoLogType(infoLogTypes, InfoLogType.ProgressOfOrder);

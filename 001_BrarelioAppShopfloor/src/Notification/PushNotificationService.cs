@@ -129,13 +129,13 @@ namespace Brarelio.App.Shopfloor.Notification
             switch (deviceWrapper.GetRuntimePlatform())
             {
                 case "Android":
-                    _NotificationRegistration.Platform = Android;
+                    _NotificationRegistration.Platform = Fcm;
                     break;
                 case "iOS":
-                    _NotificationRegistration.Platform = iOS;
+                    _NotificationRegistration.Platform = Apns;
                     break;
                 case "UWP":
-                    _NotificationRegistration.Platform = Uwp;
+                    _NotificationRegistration.Platform = Wms;
                     break;
             }
 

@@ -1,6 +1,4 @@
 using System.Resources;
-using Brarelio.App.Shopfloor.BusinessLogic.Manager;
-using Brarelio.Common.App.Resource;
 
 
 namespace Brarelio.App.Shopfloor.Resource

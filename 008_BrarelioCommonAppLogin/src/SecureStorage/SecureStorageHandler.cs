@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-using Brarelio.Common.Serialization.Serialize;
+using static Brarelio.Common.Serialization.Serialize;
 
 namespace Brarelio.Common.App.Login.SecureStorage
 {

@@ -2,7 +2,7 @@ using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 
-using Brarelio.Common.Serialization.Serialize;
+using static Brarelio.Common.Serialization.Serialize;
 
 using Xamarin.Essentials;
 

@@ -5,7 +5,7 @@ using System.Security;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Microsoft.Extensions.Logging;
-using Brarelio.Common.Api.Interface.ExceptionIndex;
+using static Brarelio.Common.Api.Interface.ExceptionIndex;
 using Brarelio.Common.App.Login.Common;
 using Brarelio.Common.App.Login.Dialog;
 using Brarelio.Common.App.Login.Localization;

@@ -21,9 +21,9 @@ namespace Brarelio.App.Shopfloor.Common.Navigation
 
         void NavigateToRoot();
 
-        Page SetMasterPage(string rootPageKey, object[] parameter = null);
+        Page SetMasterPage(string rootPageKey, params object[] parameter);
 
-        Page SetNavigationRootPage(string rootPageKey, object[] parameter = null);
+        Page SetNavigationRootPage(string rootPageKey, params object[] parameter);
 
         Page GetCurrentNavigationRootPage();
 

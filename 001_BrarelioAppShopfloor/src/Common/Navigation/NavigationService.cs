@@ -52,7 +52,7 @@ namespace Brarelio.App.Shopfloor.Common.Navigation
         /// Clears the navigation stack and pushes nothing, so later navigation calls fail until
         /// SetNavigationRootPage runs.
         /// </summary>
-        public Page SetMasterPage(string rootPageKey, object[] parameters = null)
+        public Page SetMasterPage(string rootPageKey, params object[] parameters)
         {
             _NavigationPageStack.Clear();
 
@@ -67,7 +67,7 @@ namespace Brarelio.App.Shopfloor.Common.Navigation
         /// The page is built before the stack is cleared, so an unknown key throws and leaves the
         /// old stack in place.
         /// </summary>
-        public Page SetNavigationRootPage(string rootPageKey, object[] parameters = null)
+        public Page SetNavigationRootPage(string rootPageKey, params object[] parameters)
         {
             var contentPage = GetPage(rootPageKey, parameters);
 

@@ -139,7 +139,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Base
             {
                 // A pull-down restarts at page 1 only when the list is scrolled to the top;
                 // anywhere else it behaves like continue-loading.
-                if (offset == RefreshType.Default ||
+                if (offset == RefreshType.ForceRestart ||
                     (offset == RefreshType.Pulldown && CollectionViewOnTopScrollPosition))
                 {
                     IsBusy = true;

@@ -11,8 +11,6 @@ using Brarelio.App.Shopfloor.BusinessLogic.Service;
 using Brarelio.App.Shopfloor.Common.Device;
 using Brarelio.App.Shopfloor.Common.Navigation;
 using Brarelio.App.Shopfloor.Common.Settings;
-using Brarelio.App.Shopfloor.Common.Settings.Entities;
-using Brarelio.App.Shopfloor.Common.Settings.Sorting;
 using Brarelio.App.Shopfloor.Helper;
 using Brarelio.App.Shopfloor.Localization;
 using Brarelio.App.Shopfloor.Resource;

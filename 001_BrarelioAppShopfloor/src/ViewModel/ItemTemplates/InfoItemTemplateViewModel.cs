@@ -6,6 +6,8 @@ using Brarelio.App.Shopfloor.Helper;
 using Brarelio.App.Shopfloor.Localization;
 using Brarelio.App.Shopfloor.Resource;
 using Brarelio.App.Shopfloor.ViewModel.Base;
+using InfoItemTypeHelper = Brarelio.App.Shopfloor.Helper.InfoItemTypeHelper;
+using InfoTypeKey = Brarelio.App.Shopfloor.Helper.InfoTypeKey;
 
 namespace Brarelio.App.Shopfloor.ViewModel.ItemTemplates
 {

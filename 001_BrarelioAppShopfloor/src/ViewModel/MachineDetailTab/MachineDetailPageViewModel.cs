@@ -8,7 +8,6 @@ using Brarelio.Common.App.Login.Common;
 using Brarelio.Common.App.Login.Dialog;
 using Xamarin.Forms;
 using Brarelio.Common.Api.Interface.Sorting;
-using Brarelio.App.Shopfloor.BusinessLogic.Model.KeyFigureBase;
 using Brarelio.App.Shopfloor.Common;
 using Brarelio.App.Shopfloor.Common.App;
 using Brarelio.App.Shopfloor.Common.Device;
@@ -17,6 +16,8 @@ using Brarelio.App.Shopfloor.Views.Enumeration;
 using Brarelio.App.Shopfloor.ViewModel.Base;
 using Brarelio.App.Shopfloor.ViewModel.ItemTemplates;
 using Group = Brarelio.App.Shopfloor.BusinessLogic.Model.Group;
+using AppHandler = Brarelio.App.Shopfloor.Common.AppHandler;
+using SimpleDelegateCommand = Brarelio.App.Shopfloor.Common.SimpleDelegateCommand;
 
 namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
 {

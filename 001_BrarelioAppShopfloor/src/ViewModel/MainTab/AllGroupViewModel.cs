@@ -25,6 +25,7 @@ using Brarelio.Common.Api.Interface.Sorting;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Application = Xamarin.Forms.Application;
+using SimpleDelegateCommand = Brarelio.App.Shopfloor.Common.SimpleDelegateCommand;
 
 namespace Brarelio.App.Shopfloor.ViewModel.MainTab
 {

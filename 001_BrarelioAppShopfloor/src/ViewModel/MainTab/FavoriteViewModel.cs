@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using Brarelio.App.Shopfloor.BusinessLogic.Model;
 using Brarelio.App.Shopfloor.BusinessLogic.Service;
-using Brarelio.App.Shopfloor.BusinessLogic.Utilities;
 using Brarelio.App.Shopfloor.Common;
 using Brarelio.App.Shopfloor.Common.Device;
 using Brarelio.App.Shopfloor.Common.Navigation;
@@ -193,7 +192,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
 
             // Collections bound to the UI must be changed on the main thread; fetching and pruning
             // happen beforehand on the calling thread.
-            Device.BeginInvokeOnMainThread(() =>
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
                 try
                 {

@@ -16,6 +16,7 @@ using Brarelio.Common.App.Login.Common;
 using Brarelio.Common.App.Login.Dialog;
 using Brarelio.Common.App.Login.Settings;
 using Brarelio.Common.App.Themes.Abstractions.Common;
+using SimpleDelegateCommand = Brarelio.App.Shopfloor.Common.SimpleDelegateCommand;
 
 namespace Brarelio.App.Shopfloor.ViewModel.MainTab
 {

@@ -150,7 +150,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
             // the UI thread.
             var result = _BusinessService.GetSystemInformation();
 
-            Device.BeginInvokeOnMainThread(() =>
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
                 SystemInfo = result;
 

@@ -15,6 +15,7 @@ using Brarelio.Common.App.Login.Dialog;
 using Brarelio.Common.App.Login.Settings;
 using Brarelio.Common.App.Themes.Abstractions.Common;
 using Xamarin.Forms;
+using SimpleDelegateCommand = Brarelio.App.Shopfloor.Common.SimpleDelegateCommand;
 
 namespace Brarelio.App.Shopfloor.ViewModel.SingleGroup
 {
@@ -177,7 +178,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.SingleGroup
             // changed only on the main thread.
             BusinessLogic.Model.SingleGroup singleGroup = _BusinessService.GetSingleGroup(_GroupId);
 
-            Device.BeginInvokeOnMainThread(() =>
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
                 try
                 {

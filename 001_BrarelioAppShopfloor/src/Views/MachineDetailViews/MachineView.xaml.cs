@@ -10,6 +10,7 @@ namespace Brarelio.App.Shopfloor.Views.MachineDetailViews
         public MachineView(Brarelio.App.Shopfloor.ViewModel.MachineDetailTab.MachineDetailPageViewModel bindingContext)
         {
             InitializeComponent();
+            Xamarin.Forms.BindableLayout.SetItemTemplate(_InfoIcons, CreateMachineImageTemplate());
             // The context is set on Content rather than on this view; without Content nothing is
             // bound.
             if(Content != null)

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Brarelio.App.Shopfloor.Views.MachineDetailViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderView : ContentView
     {
         /// <summary>

@@ -1,10 +1,6 @@
 using System;
-using Brarelio.App.Shopfloor.Common.Constants;
-using Brarelio.App.Shopfloor.Common.Entities.Constants;
 using Brarelio.App.Shopfloor.Controls;
-using Brarelio.App.Shopfloor.Controls.DashboardChart;
 using Brarelio.App.Shopfloor.ViewModel.MainTab;
-using Brarelio.Common.Crypto.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,10 +1,8 @@
-using Brarelio.App.Shopfloor.BusinessLogic.Interfaces.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Brarelio.App.Shopfloor.Views.Settings
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PushNotificationPage : ContentPage
     {
         public PushNotificationPage()

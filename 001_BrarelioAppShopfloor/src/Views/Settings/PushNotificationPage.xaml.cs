@@ -55,6 +55,7 @@ namespace Brarelio.App.Shopfloor.Views.Settings
             // InitializeComponent must run before BindingContext is set, so the bindings declared
             // in the XAML exist when the context is assigned.
             this.InitializeComponent();
+            BindableLayout.SetItemTemplate(this._CustomNotificationTypes, this.CreateNotificationItemTemplate());
             this._PushNotificationService = pushNotificationService;
             this._DialogService = dialogService;
             this._ResourceManager = resourceManager;

@@ -1,0 +1,39 @@
+// Stand-in for Xamarin.Essentials.DeviceDisplay: the main display's size in pixels.
+#if __ANDROID__
+using Android.App;
+#endif
+
+namespace Xamarin.Essentials
+{
+    public readonly struct DisplayInfo
+    {
+        public DisplayInfo(double width, double height, double density)
+        {
+            Width = width;
+            Height = height;
+            Density = density;
+        }
+
+        public double Width { get; }
+
+        public double Height { get; }
+
+        public double Density { get; }
+    }
+
+    public static class DeviceDisplay
+    {
+        public static DisplayInfo MainDisplayInfo
+        {
+            get
+            {
+#if __ANDROID__
+                var metrics = Application.Context.Resources.DisplayMetrics;
+                return new DisplayInfo(metrics.WidthPixels, metrics.HeightPixels, metrics.Density);
+#else
+                throw new NotImplementedInReferenceAssemblyException();
+#endif
+            }
+        }
+    }
+}
