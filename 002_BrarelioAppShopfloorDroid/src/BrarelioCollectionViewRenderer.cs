@@ -4,6 +4,9 @@ using System;
 using Brarelio.App.Shopfloor.Controls;
 
 using System.Diagnostics.CodeAnalysis;
+using Brarelio.App.Shopfloor.Droid;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BrarelioCollectionView), typeof(BrarelioCollectionViewRenderer))]
 
 namespace Brarelio.App.Shopfloor.Droid
 {

@@ -4,6 +4,9 @@ using Android.Runtime;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android.FastRenderers;
+using Brarelio.App.Shopfloor.Droid;
+
+[assembly: ExportRenderer(typeof(Label), typeof(CustomLabelRenderer))]
 
 namespace Brarelio.App.Shopfloor.Droid
 {

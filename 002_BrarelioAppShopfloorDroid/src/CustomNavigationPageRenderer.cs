@@ -10,8 +10,12 @@ using Xamarin.Forms.Platform.Android.AppCompat;
 using View = Android.Views.View;
 using ViewGroup = Android.Views.ViewGroup;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+using ImageButton = Android.Widget.ImageButton;
 
 using System.Diagnostics.CodeAnalysis;
+using Brarelio.App.Shopfloor.Droid;
+
+[assembly: ExportRenderer(typeof(NavigationPage), typeof(CustomNavigationPageRenderer))]
 
 // Ignore Spelling: App
 namespace Brarelio.App.Shopfloor.Droid
@@ -31,7 +35,7 @@ namespace Brarelio.App.Shopfloor.Droid
         {
             base.OnLayout(changed, l, t, r, b);
             
-            IDependencyService dependencyService = DependencyService.Get<IDependencyService>();
+            IDependencyService dependencyService = Xamarin.Forms.DependencyService.Get<IDependencyService>();
             IThemeManager themeManager = dependencyService.Get<IThemeManager>();            
 
             // The light colour is the default; any theme other than Dark keeps it.

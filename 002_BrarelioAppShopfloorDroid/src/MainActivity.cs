@@ -68,7 +68,7 @@ namespace Brarelio.App.Shopfloor.Droid
             ZXing.Net.Mobile.Forms.Android.Platform.Init();
             Xamarin.Essentials.Platform.Init(this, savedInstanceState);
 
-            LoadApplication(new App.Shopfloor.App(deviceIdFromIntent));
+            LoadApplication(new global::Brarelio.App.Shopfloor.App(deviceIdFromIntent));
 
             IDependencyService dependencyService = Xamarin.Forms.DependencyService.Get<IDependencyService>();
             IThemeManager themeManager = dependencyService.Get<IThemeManager>();

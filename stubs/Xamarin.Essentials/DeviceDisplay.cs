@@ -7,18 +7,12 @@ namespace Xamarin.Essentials
 {
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height, double density)
+        public DisplayInfo(double height)
         {
-            Width = width;
             Height = height;
-            Density = density;
         }
 
-        public double Width { get; }
-
         public double Height { get; }
-
-        public double Density { get; }
     }
 
     public static class DeviceDisplay
@@ -28,8 +22,7 @@ namespace Xamarin.Essentials
             get
             {
 #if __ANDROID__
-                var metrics = Application.Context.Resources.DisplayMetrics;
-                return new DisplayInfo(metrics.WidthPixels, metrics.HeightPixels, metrics.Density);
+                return new DisplayInfo(Application.Context.Resources.DisplayMetrics.HeightPixels);
 #else
                 throw new NotImplementedInReferenceAssemblyException();
 #endif

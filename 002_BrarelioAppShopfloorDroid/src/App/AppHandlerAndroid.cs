@@ -3,6 +3,9 @@ using Android.App;
 using Android.Content;
 using Brarelio.App.Shopfloor.Common.App;
 using AppHandler = Brarelio.App.Shopfloor.Common.AppHandler;
+using Brarelio.App.Shopfloor.Droid.App;
+
+[assembly: Xamarin.Forms.Dependency(typeof(AppHandlerAndroid))]
 
 namespace Brarelio.App.Shopfloor.Droid.App
 {

@@ -16,6 +16,7 @@ using Brarelio.App.Shopfloor.Helper;
 using Brarelio.App.Shopfloor.Notification;
 using Brarelio.Common.Serialization;
 using Xamarin.Essentials;
+using NotificationType = Brarelio.App.Shopfloor.Api.Interface.Model.NotificationType;
 
 namespace Brarelio.App.Shopfloor.Droid.Firebase
 {
@@ -71,13 +72,13 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
 
                 // Translations are reloaded from shared preferences on every message, so text
                 // saved by the app is picked up without restarting this service.
-                _TextAlarm = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.Alarm}");
+                _TextAlarm = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.Alarms}");
                 _TextProcessValues = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.ProcessValues}");
                 _TextProductionStatusTrigger = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.ProductionStatusTrigger}");
                 _TextProgressOfOrder = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.ProgressOfOrder}");
-                _TextDeliveryDateExceeds = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.DeliveryDateExceeds}");
-                _TextMachineLock = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.MachineLock}");
-                _TextDownReason = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.DownReason}");
+                _TextDeliveryDateExceeds = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.OrderDeliveryDateExceeds}");
+                _TextMachineLock = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.MachineLockTrigger}");
+                _TextDownReason = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.Downreason}");
                 _TextCycleTimeFast = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.CycleTimeFast}");
                 _TextCycleTimeSlow = GetSavedTranslation($"PushNotificationTranslations.{InfoTypeKey.CycleTimeSlow}");
                 _TextDevice = GetSavedTranslation("PushNotificationTranslations.Device");
@@ -116,7 +117,7 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
 
                         break;
 
-                    case NotificationType.Reason:
+                    case NotificationType.Downreasons:
                         var result = Serialize.Json.ToObject(serializedPayload, out NotificationPayload<DowntimeReason> reasonPayload);
                         if (result)
                         {
@@ -127,7 +128,7 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
 
                         break;
 
-                    case NotificationType.InfoLog:
+                    case NotificationType.InfoLogs:
                         var infoLogResult = Serialize.Json.ToObject(serializedPayload, out NotificationPayload<InfoLog> logPayload);
                         if (infoLogResult)
                         {
@@ -208,16 +209,16 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
         // matching icon.
         string GetTranslationForNotificationType(NotificationType type, string infoType = null)
         {
-            if (type == NotificationType.Reason)
+            if (type == NotificationType.Downreasons)
             {
                 _LargeImage = BitmapFactory.DecodeResource(Resources, Resource.Drawable.download);
 
                 return _TextDownReason;
             }
 
-            if (type == NotificationType.InfoLog)
+            if (type == NotificationType.InfoLogs)
             {
-                if (infoType == InfoTypeKey.Alarm.ToString())
+                if (infoType == InfoTypeKey.Alarms.ToString())
                 {
                     _LargeImage = BitmapFactory.DecodeResource(Resources, Resource.Drawable.timelapse);
 
@@ -238,21 +239,21 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
                     return _TextCycleTimeSlow;
                 }
 
-                if (infoType == InfoTypeKey.DownReason.ToString())
+                if (infoType == InfoTypeKey.Downreason.ToString())
                 {
                     _LargeImage = BitmapFactory.DecodeResource(Resources, Resource.Drawable.download);
 
                     return _TextDownReason;
                 }
 
-                if (infoType == InfoTypeKey.MachineLock.ToString())
+                if (infoType == InfoTypeKey.MachineLockTrigger.ToString())
                 {
                     _LargeImage = BitmapFactory.DecodeResource(Resources, Resource.Drawable.playlist_check);
 
                     return _TextMachineLock;
                 }
 
-                if (infoType == InfoTypeKey.DeliveryDateExceeds.ToString())
+                if (infoType == InfoTypeKey.OrderDeliveryDateExceeds.ToString())
                 {
                     _LargeImage = BitmapFactory.DecodeResource(Resources, Resource.Drawable.outline_event_busy);
 
@@ -296,7 +297,7 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
         // Only alarms get a suffix, for example "Alarm: Overheat" when InfoName is "Overheat".
         string GetTitlePostfixForInfoLog(InfoLog infoLog)
         {
-            if (infoLog.InfoType == InfoTypeKey.Alarm.ToString())
+            if (infoLog.InfoType == InfoTypeKey.Alarms.ToString())
             {
                 return $": {infoLog.InfoName}";
             }

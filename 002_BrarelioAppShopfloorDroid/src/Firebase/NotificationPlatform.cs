@@ -4,6 +4,9 @@ using Android.App;
 using Android.Content;
 using Firebase.Iid;
 using Brarelio.App.Shopfloor.Notification;
+using Brarelio.App.Shopfloor.Droid.Firebase;
+
+[assembly: Xamarin.Forms.Dependency(typeof(NotificationPlatform))]
 
 namespace Brarelio.App.Shopfloor.Droid.Firebase
 {

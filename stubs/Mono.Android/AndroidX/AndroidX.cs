@@ -49,7 +49,7 @@ namespace AndroidX.Core.App
                 _Notification.ChannelId = channelId;
             }
 
-            public Builder SetColor(int argb) { _Notification.Color = argb; return this; }
+            public Builder SetColor(int argb) => this;
 
             public Builder SetChannelId(string channelId) { _Notification.ChannelId = channelId; return this; }
 
@@ -57,7 +57,7 @@ namespace AndroidX.Core.App
 
             public Builder SetStyle(Style style) { _Style = style; return this; }
 
-            public Builder SetSmallIcon(int icon) { _Notification.SmallIcon = icon; return this; }
+            public Builder SetSmallIcon(int icon) => this;
 
             public Builder SetLargeIcon(Bitmap icon) { _Notification.LargeIcon = icon; return this; }
 
@@ -67,7 +67,7 @@ namespace AndroidX.Core.App
 
             public Builder SetShowWhen(bool show) => this;
 
-            public Builder SetGroup(string groupKey) { _Notification.Group = groupKey; return this; }
+            public Builder SetGroup(string groupKey) => this;
 
             public Builder SetGroupSummary(bool isGroupSummary) => this;
 

@@ -21,25 +21,19 @@ namespace Android.App
 
     public class Notification : Java.Lang.Object
     {
-        public string ChannelId { get; internal set; }
+        internal string ChannelId { get; set; }
 
-        public string Title { get; internal set; }
+        internal string Title { get; set; }
 
-        public string Text { get; internal set; }
+        internal string Text { get; set; }
 
-        public string BigText { get; internal set; }
+        internal string BigText { get; set; }
 
-        public int SmallIcon { get; internal set; }
+        internal Android.Graphics.Bitmap LargeIcon { get; set; }
 
-        public Android.Graphics.Bitmap LargeIcon { get; internal set; }
+        internal bool AutoCancel { get; set; }
 
-        public int Color { get; internal set; }
-
-        public bool AutoCancel { get; internal set; }
-
-        public string Group { get; internal set; }
-
-        public PendingIntent ContentIntent { get; internal set; }
+        internal PendingIntent ContentIntent { get; set; }
 
         /// <summary>The shade's line: large icon, title and the (expanded) text.</summary>
         public override string ToString() =>
@@ -51,15 +45,9 @@ namespace Android.App
         public NotificationChannel(string id, string name, NotificationImportance importance)
         {
             Id = id;
-            Name = name;
-            Importance = importance;
         }
 
-        public string Id { get; }
-
-        public string Name { get; }
-
-        public NotificationImportance Importance { get; }
+        internal string Id { get; }
 
         public string Description { get; set; }
     }

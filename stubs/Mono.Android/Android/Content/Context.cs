@@ -116,12 +116,13 @@ namespace Android.Content
             }
         }
 
-        // Started outside an activity: Android asks for NewTask here.
+        // Started outside an activity: Android asks for NewTask here. The system starts it on the
+        // main thread.
         public override void StartActivity(Intent intent)
         {
             if ((intent.Flags & ActivityFlags.NewTask) == 0)
                 throw new Android.Util.AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
-            Phone.StartActivity(intent);
+            new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => Phone.StartActivity(intent));
         }
 
         public override Context CreatePackageContext(string packageName, PackageContextFlags flags)

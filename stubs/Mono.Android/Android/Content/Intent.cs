@@ -47,8 +47,6 @@ namespace Android.Content
 
         public ActivityFlags Flags { get; private set; }
 
-        public IReadOnlyDictionary<string, object> Extras => _Extras;
-
         public Intent SetData(Android.Net.Uri data)
         {
             Data = data;

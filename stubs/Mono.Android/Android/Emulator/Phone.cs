@@ -17,7 +17,6 @@ namespace Android.Emulator
 {
     public static class Phone
     {
-        static bool s_NetworkConnected = true;
         static bool s_NightMode;
         static string s_CameraPicture;
 
@@ -46,11 +45,9 @@ namespace Android.Emulator
         /// <summary>The app's Firebase registration token, the last one handed to it.</summary>
         public static string FirebaseToken { get; set; }
 
-        public static bool NetworkConnected
-        {
-            get => s_NetworkConnected;
-            set => s_NetworkConnected = value;
-        }
+        /// <summary>The network switch: off, the connectivity manager has no active network and
+        /// outgoing HTTP fails.</summary>
+        public static bool NetworkConnected { get; set; } = true;
 
         /// <summary>The system's dark theme setting; a change reaches the running activity as a
         /// configuration change (it is recreated unless its manifest entry handles uiMode).</summary>

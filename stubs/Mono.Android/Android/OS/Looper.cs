@@ -13,7 +13,6 @@ namespace Android.OS
         static Looper t_Looper;
 
         readonly Thread _Thread;
-        bool _Quit;
 
         Looper()
         {
@@ -25,8 +24,6 @@ namespace Android.OS
 
         public MessageQueue Queue { get; }
 
-        public Thread Thread => _Thread;
-
         public bool IsCurrentThread => Thread.CurrentThread == _Thread;
 
         public static Looper MyLooper() => t_Looper;
@@ -37,11 +34,11 @@ namespace Android.OS
             SynchronizationContext.SetSynchronizationContext(new LooperSynchronizationContext(MainLooper));
         }
 
-        /// <summary>Runs the queued actions of this thread's looper until Quit.</summary>
+        /// <summary>Runs the queued actions of this thread's looper.</summary>
         public static void Loop()
         {
             var looper = t_Looper;
-            while (!looper._Quit)
+            while (true)
             {
                 var action = looper.Queue.Next();
                 if (action == null)
@@ -62,12 +59,6 @@ namespace Android.OS
                     looper.Queue.Done();
                 }
             }
-        }
-
-        public void Quit()
-        {
-            _Quit = true;
-            Queue.Enqueue(() => { });
         }
     }
 
@@ -154,8 +145,6 @@ namespace Android.OS
         {
             _Looper = looper;
         }
-
-        public Looper Looper => _Looper;
 
         public bool Post(Action action)
         {

@@ -93,14 +93,11 @@ namespace Android.Views
 
         MotionEvent(long downTime, long eventTime, MotionEventActions action, float x, float y)
         {
-            DownTime = downTime;
             EventTime = eventTime;
             Action = action;
             _X = x;
             _Y = y;
         }
-
-        public long DownTime { get; }
 
         public long EventTime { get; }
 

@@ -32,8 +32,6 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; internal set; }
-
         public string VersionName { get; internal set; }
 
         public long LongVersionCode { get; internal set; }
@@ -45,7 +43,7 @@ namespace Android.Content.PM
         {
             if (packageName != Phone.App.PackageName)
                 throw new NameNotFoundException(packageName);
-            return new PackageInfo { PackageName = packageName, VersionName = Phone.App.VersionName, LongVersionCode = Phone.App.VersionCode };
+            return new PackageInfo { VersionName = Phone.App.VersionName, LongVersionCode = Phone.App.VersionCode };
         }
 
         /// <summary>The intent that opens an installed app as its launcher icon does; null when it is not installed.</summary>

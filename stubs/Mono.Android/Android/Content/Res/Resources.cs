@@ -76,8 +76,6 @@ namespace Android.Content.Res
         /// <summary>The name of a resource id, e.g. "toolbar" for Resource.Id.toolbar.</summary>
         public string GetResourceEntryName(int resid) => Find(resid).Name;
 
-        public string GetResourceTypeName(int resid) => Find(resid).DeclaringType.Name.ToLowerInvariant();
-
         public int GetIdentifier(string name, string defType, string defPackage)
         {
             var type = Phone.App.ResourceClass?.GetNestedTypes().FirstOrDefault(t => t.Name.Equals(defType, StringComparison.OrdinalIgnoreCase));
@@ -85,18 +83,21 @@ namespace Android.Content.Res
             return field != null ? (int)field.GetValue(null) : 0;
         }
 
-        public Android.Graphics.Color GetColor(int id, Theme theme)
+        public Android.Graphics.Color GetColor(int id, Theme theme) =>
+            Android.Graphics.Color.ParseColor(ColorValue(GetResourceEntryName(id), id));
+
+        // A colour of the app's values files; "@color/name" refers to another.
+        static string ColorValue(string name, int id)
         {
-            var name = GetResourceEntryName(id);
             var folder = Path.Combine(Phone.App.ResourceDirectory ?? "", "values");
             var value = Directory.Exists(folder)
                 ? Directory.GetFiles(folder, "*.xml")
                     .SelectMany(f => XDocument.Load(f).Root.Elements("color"))
-                    .FirstOrDefault(e => (string)e.Attribute("name") == name)?.Value
+                    .FirstOrDefault(e => (string)e.Attribute("name") == name)?.Value.Trim()
                 : null;
             if (value == null)
                 throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
-            return Android.Graphics.Color.ParseColor(value.Trim());
+            return value.StartsWith("@color/") ? ColorValue(value.Substring("@color/".Length), id) : value;
         }
 
         static FieldInfo Find(int resid)
@@ -131,10 +132,6 @@ namespace Android.Util
     /// <summary>A phone screen of 1080 by 1920 pixels at density 3 (360 by 640 dp).</summary>
     public class DisplayMetrics : Java.Lang.Object
     {
-        public int WidthPixels => 1080;
-
         public int HeightPixels => 1920;
-
-        public float Density => 3f;
     }
 }
