@@ -293,7 +293,10 @@ namespace Xamarin.Forms.Platform.Android
                     return;
             }
 
-            screen.Line($"page: {page.GetType().Name} \"{Screen.Flatten(page.Title)}\"");
+            // The colours a user sees: the page's background and the activity's theme.
+            var background = page.BackgroundColor == Color.Default ? "" : " background " + page.BackgroundColor.ToHex();
+            var theme = _Activity.ThemeResId == 0 ? "" : " theme " + _Activity.Resources.GetResourceEntryName(_Activity.ThemeResId);
+            screen.Line($"page: {page.GetType().Name} \"{Screen.Flatten(page.Title)}\"{background}{theme}");
             screen.Depth++;
             if (page.IsBusy)
                 screen.Line("busy");
