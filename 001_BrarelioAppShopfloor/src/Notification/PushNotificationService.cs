@@ -151,7 +151,13 @@ namespace Brarelio.App.Shopfloor.Notification
         {
             try
             {
-                throw new Exception();
+                // A platform handle that is not the registered one gets a new hub registration.
+                if (NewNotificationHandle != RegisteredNotificationHandle)
+                {
+                    RegisterOnAzureNotificationHub(NewNotificationHandle);
+                }
+
+                return NewNotificationHandle == RegisteredNotificationHandle;
             }
             catch (Exception e)
             {

@@ -61,7 +61,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 if (value)
                     _IsToggled = _PushNotificationService.AddNotificationType(NotificationType.Custom, Key);
                 else
-                    _IsToggled = _PushNotificationService.RemoveNotificationType(NotificationType.Custom, Key);
+                    _IsToggled = !_PushNotificationService.RemoveNotificationType(NotificationType.Custom, Key);
 
                 OnPropertyChanged(nameof(IsToggled));
             }

@@ -230,9 +230,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    // Remove is expected to return false on success. A true result means the type
-                    // is still registered and the switch must stay on.
-                    _IsAlarmToggled = _PushNotificationService.RemoveNotificationType(
+                    // Remove returns true on success, so the switch stays on only when it fails.
+                    _IsAlarmToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.Alarms);
                 }
 
@@ -263,7 +262,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    _IsDownReasonToggled = _PushNotificationService.RemoveNotificationType(
+                    _IsDownReasonToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.DownReason);
                 }
 
@@ -291,7 +290,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    _IsProductionSlowerToggled = _PushNotificationService.RemoveNotificationType(
+                    _IsProductionSlowerToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.CycleTimeSlow);
                 }
 
@@ -319,7 +318,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    _IsProductionFasterToggled = _PushNotificationService.RemoveNotificationType(
+                    _IsProductionFasterToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.CycleTimeFast);
                 }
 
@@ -347,7 +346,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    _IsProductionStateChangedToggled = _PushNotificationService.RemoveNotificationType(
+                    _IsProductionStateChangedToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.ProductionStatusTrigger);
                 }
 
@@ -375,7 +374,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    _IsProcessValuesToleranceViolationToggled = _PushNotificationService.RemoveNotificationType(
+                    _IsProcessValuesToleranceViolationToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.ProcessValues);
                 }
 
@@ -403,7 +402,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    _IsProgressOfOrdersToggled = _PushNotificationService.RemoveNotificationType(
+                    _IsProgressOfOrdersToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.ProgressOfOrder);
                 }
 
@@ -431,7 +430,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    _IsOrderDeliveryDateExceedsToggled = _PushNotificationService.RemoveNotificationType(
+                    _IsOrderDeliveryDateExceedsToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.OrderDeliveryDateExceeds);
                 }
 
@@ -459,7 +458,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    _IsMachineLockedToggled = _PushNotificationService.RemoveNotificationType(
+                    _IsMachineLockedToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.MachineLockTrigger);
                 }
 
@@ -491,7 +490,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
                 }
                 else
                 {
-                    _IsCustomNotificationToggled = _PushNotificationService.RemoveNotificationType(
+                    _IsCustomNotificationToggled = !_PushNotificationService.RemoveNotificationType(
                         NotificationType.Custom);
                 }
 
