@@ -541,9 +541,10 @@ namespace ShopfloorServer
         // ----- push notification registrations and custom notification types -----
 
         /// <summary>
-        /// POST sites/{s}/notifications?handle=H creates a registration and answers its id; GET lists
-        /// them; GET, PUT (upsert) and DELETE address one by id. An empty id ("notifications/") is the
-        /// registration without id of the body's handle; DELETE of it removes every such one.
+        /// POST sites/{s}/notifications?handle=H answers the id of the registration holding that handle,
+        /// created if there is none; GET lists them; GET, PUT (upsert) and DELETE address one by id. An
+        /// empty id ("notifications/") is the registration without id of the body's handle; DELETE of it
+        /// removes every such one.
         /// </summary>
         private Reply NotificationRoute(Site site, string method, string[] rest, IQueryCollection query, JsonNode body)
         {
@@ -555,8 +556,13 @@ namespace ShopfloorServer
             }
             if (rest.Length == 1 && method == "POST")
             {
-                var created = Normalize(new JsonObject { ["id"] = NewId(registrations.Select(x => (string)x["id"]), null), ["handle"] = (string)query["handle"] });
-                registrations.Add(created);
+                string handle = query["handle"];
+                JsonObject created = registrations.Find(x => !string.IsNullOrEmpty(handle) && (string)x["handle"] == handle && !string.IsNullOrEmpty((string)x["id"]));
+                if (created == null)
+                {
+                    created = Normalize(new JsonObject { ["id"] = NewId(registrations.Select(x => (string)x["id"]), null), ["handle"] = handle });
+                    registrations.Add(created);
+                }
                 return Ok(new JsonObject { ["notificationId"] = (string)created["id"] });
             }
             if (rest.Length == 1 && method == "GET")
