@@ -529,7 +529,9 @@ namespace Xamarin.Forms.Platform.Android
 
         Target Gestures(View view)
         {
-            var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().Where(t => t.NumberOfTapsRequired == 1).ToList();
+            // A label's taps include those of its spans (a link in formatted text).
+            var spans = (view as Label)?.FormattedText?.Spans.SelectMany(s => s.GestureRecognizers) ?? Enumerable.Empty<IGestureRecognizer>();
+            var taps = view.GestureRecognizers.Concat(spans).OfType<TapGestureRecognizer>().Where(t => t.NumberOfTapsRequired == 1).ToList();
             var swipes = view.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any();
             if (taps.Count == 0 && !swipes)
                 return null;
