@@ -20,8 +20,6 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
 
         public InfosViewViewModel()
         {
-            // Only the collection created here is observed; a collection assigned through the
-            // setter raises no per-change notices.
             _InfoItemTemplateViewModels.CollectionChanged += _InfoItemTemplateViewModels_CollectionChanged;
         }
 
@@ -42,7 +40,9 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
                     return;
                 }
 
+                _InfoItemTemplateViewModels.CollectionChanged -= _InfoItemTemplateViewModels_CollectionChanged;
                 _InfoItemTemplateViewModels = value;
+                _InfoItemTemplateViewModels.CollectionChanged += _InfoItemTemplateViewModels_CollectionChanged;
 
                 OnPropertyChanged(nameof(InfoItemTemplateViewModels));
                 OnPropertyChanged(nameof(InfoIcons));

@@ -500,6 +500,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
 
                     var infoItemTemplateViewModels = InfosViewViewModel.InfoItemTemplateViewModels;
                     UpdateLogic.DoUpdate<InfoItem, InfoItemTemplateViewModel>(infos, ref infoItemTemplateViewModels, CreateInfoItemTemplateViewModel);
+                    InfosViewViewModel.InfoItemTemplateViewModels = infoItemTemplateViewModels;
                     
                 }
                 catch (Exception e)
