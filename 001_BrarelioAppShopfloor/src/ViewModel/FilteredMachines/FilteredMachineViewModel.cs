@@ -254,6 +254,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.FilteredMachines
 	        // ContinueLoading is neither Default nor Pulldown, so the base class advances to the
 	        // next page.
 	        ExecuteRefreshCommand(RefreshType.ContinueLoading);
+	        // No load started (all pages loaded): the waiting caller is released at once.
+	        if (!IsBusy) LoadNextDevicesFinished?.Invoke(this, EventArgs.Empty);
 		}
 
 		public event EventHandler LoadNextDevicesFinished;

@@ -163,6 +163,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
         {
             // Continues paging from the current page rather than restarting at page 1.
             ExecuteRefreshCommand(RefreshType.ContinueLoading);
+            // No load started (all pages loaded): the waiting caller is released at once.
+            if (!IsBusy) LoadNextDevicesFinished?.Invoke(this, new EventArgs());
         }
 
         public event EventHandler LoadNextDevicesFinished;
