@@ -41,7 +41,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
         private AllGroupViewModel _AllGroupViewModel;
         private AllMachineViewModel _AllMachineViewModel;
         private bool _IsSearchBarVisible;
-        private string _SearchText;
+        private string _SearchText = string.Empty;
         /// <summary>
         /// Each possible tab value; CurrentTab is filtered down to a one-element list from this.
         /// </summary>

@@ -42,7 +42,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.SingleGroup
 
         private readonly string _GroupId;
         private BusinessLogic.Model.SingleGroup _SingleGroup;
-        private string _SearchText;
+        private string _SearchText = string.Empty;
 
         public SingleGroupViewModel(
             INavigationService navigationService,
@@ -73,6 +73,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.SingleGroup
         }
 
         public ICommand SearchCompletedCommand { get; }
+
+        public bool IsSearchBarVisible { get; } = true;
 
         public BusinessLogic.Model.SingleGroup SingleGroup
         {
@@ -186,10 +188,11 @@ namespace Brarelio.App.Shopfloor.ViewModel.SingleGroup
                     {
                         SingleGroup = singleGroup;
 
-                        // Passed by ref so the update logic can work on the backing field
-                        // directly; this bypasses the setter, so handlers are rewired and
-                        // notifications raised only if that logic does so itself.
-                        Base.UpdateLogic.DoUpdate(SingleGroup.SingleGroupItem, ref _SingleGroupItemViewModelsAll, CreateSingleGroupItemViewModel);
+                        // The update logic may hand back a new collection; it goes through the
+                        // setter, which rewires the handler and raises the notifications.
+                        var singleGroupItemViewModelsAll = SingleGroupItemViewModelsAll;
+                        Base.UpdateLogic.DoUpdate(SingleGroup.SingleGroupItem, ref singleGroupItemViewModelsAll, CreateSingleGroupItemViewModel);
+                        SingleGroupItemViewModelsAll = singleGroupItemViewModelsAll;
                     }
                 }
                 catch (Exception exc)
