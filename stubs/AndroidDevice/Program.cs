@@ -168,7 +168,8 @@ namespace AndroidDevice
             s_Screen.Write(output.ToString());
         }
 
-        // Idle: the main looper is empty, no thread-pool work runs or waits, no HTTP request is
+        // Idle: the main looper is empty, no thread-pool work runs or waits (while a dialog is shown
+        // such work may wait for its answer, so it does not count), no HTTP request is
         // out, and no timer started since the last screen is pending (timers are waited for at
         // most 3 s, so a long-lived one started meanwhile does not hold the screen); all of that
         // for 100 ms in a row. At most 30 s.
@@ -183,7 +184,7 @@ namespace AndroidDevice
                 ThreadPool.GetMaxThreads(out var maxWorkers, out _);
                 ThreadPool.GetAvailableThreads(out var freeWorkers, out _);
                 var busy = !s_MainLooper.Queue.IsIdle
-                    || maxWorkers - freeWorkers > 0
+                    || (maxWorkers - freeWorkers > 0 && !Phone.WaitsForUser)
                     || ThreadPool.PendingWorkItemCount > 0
                     || HttpWatch.InFlight > 0
                     || (Timer.ActiveCount > s_TimerBaseline && start.Elapsed < TimeSpan.FromSeconds(3));

@@ -237,6 +237,9 @@ namespace Android.Emulator
 
         internal static void CloseWindow(IWindow window) => Windows.Remove(window);
 
+        /// <summary>A dialog or prompt is shown and waits for the user's answer.</summary>
+        public static bool WaitsForUser => Windows.Count > 0;
+
         /// <summary>Draws the screen: the top activity, then system windows, then toasts and other
         /// one-time events. Only the topmost window takes touches, so only it is numbered.</summary>
         public static string Draw()
