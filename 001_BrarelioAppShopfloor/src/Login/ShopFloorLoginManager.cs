@@ -38,6 +38,9 @@ namespace Brarelio.App.Shopfloor.Login
         public void Login(string username, string password)
         {
           _OAuth2AuthorizationHandler.Login(username, password);
+          // LogoutApp unsubscribes, so the refreshed tokens of this session are stored again.
+          _OAuth2AuthorizationHandler.AccessTokenRefreshed -= OAuth2AuthorizationHandler_AccessTokenRefreshed;
+          _OAuth2AuthorizationHandler.AccessTokenRefreshed += OAuth2AuthorizationHandler_AccessTokenRefreshed;
           var accessTokenData = _OAuth2AuthorizationHandler.AccessTokenData;
           SaveAccessToken(accessTokenData);
           LoginComplete?.Invoke(this, EventArgs.Empty);
