@@ -251,7 +251,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.FilteredMachines
 
 		public void LoadNextDevices()
         {
-	        // ContinueLoading is neither Default nor Pulldown, so the base class advances to the
+	        // ContinueLoading is neither ForceRestart nor Pulldown, so the base class advances to the
 	        // next page.
 	        ExecuteRefreshCommand(RefreshType.ContinueLoading);
 	        // No load started (all pages loaded): the waiting caller is released at once.
