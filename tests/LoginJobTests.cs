@@ -9,17 +9,8 @@ namespace Shopfloor.Tests
     /// <summary>
     /// The program's start and the login jobs, through the device.
     /// </summary>
-    public class LoginJobTests : IDisposable
+    public class LoginJobTests : JobTest
     {
-        private readonly Server _Server = new Server();
-        private readonly string _Data = Directory.CreateTempSubdirectory("phone").FullName;
-
-        public void Dispose()
-        {
-            _Server.Dispose();
-            Directory.Delete(_Data, true);
-        }
-
         [Fact]
         public void StartShowsTheLoginPageInTheDevicesLanguageAndTheme()
         {
@@ -93,11 +84,7 @@ namespace Shopfloor.Tests
         [Fact]
         public void RestartWithAStoredTokenOpensTheMainTabsAlsoAfterTheAccessTokenRanOut()
         {
-            var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sample-site.json")), documentOptions: new System.Text.Json.JsonDocumentOptions { CommentHandling = System.Text.Json.JsonCommentHandling.Skip });
-            data["tokenLifetimeSeconds"] = 8;
-            string dataFile = Path.Combine(_Data, "short-tokens.json");
-            File.WriteAllText(dataFile, data.ToJsonString());
-            using var server = new Server(dataFile);
+            using var server = new Server(DataFile(data => data["tokenLifetimeSeconds"] = 8));
 
             using (var phone = new Phone(_Data))
             {

@@ -17,17 +17,8 @@ namespace Shopfloor.Tests
     /// The machine detail page (machine, order and infos tabs, previous and next, logbook), the
     /// info page with its links, and the colour bands and progress of the machine view models.
     /// </summary>
-    public class MachineDetailJobTests : IDisposable
+    public class MachineDetailJobTests : JobTest
     {
-        private readonly Server _Server = new Server();
-        private readonly string _Data = Directory.CreateTempSubdirectory("phone").FullName;
-
-        public void Dispose()
-        {
-            _Server.Dispose();
-            Directory.Delete(_Data, true);
-        }
-
         /// <summary>Logs in and taps the machine's tile in All machines.</summary>
         private Phone OpenMachine(string machine)
         {

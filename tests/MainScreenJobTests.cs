@@ -27,18 +27,8 @@ namespace Shopfloor.Tests
     /// The main screens after login, through the device: bottom bar, all groups, single group, all
     /// machines, sort, search, favourites, refresh and error answers while a list loads.
     /// </summary>
-    public class MainScreenJobTests : IDisposable
+    public class MainScreenJobTests : JobTest
     {
-        private static readonly string SAMPLE = Path.Combine(AppContext.BaseDirectory, "sample-site.json");
-        private readonly Server _Server = new Server();
-        private readonly string _Data = Directory.CreateTempSubdirectory("phone").FullName;
-
-        public void Dispose()
-        {
-            _Server.Dispose();
-            Directory.Delete(_Data, true);
-        }
-
         [Fact]
         public void BottomBarShowsEachTabAndMarksTheActiveOne()
         {
@@ -256,7 +246,7 @@ namespace Shopfloor.Tests
             // The server restarts on the same address and no longer knows the session's token.
             string url = _Server.Url;
             _Server.Dispose();
-            var restarted = ShopfloorServer.ShopfloorServerHost.Start(SAMPLE, url);
+            var restarted = ShopfloorServer.ShopfloorServerHost.Start(Server.SAMPLE, url);
             try
             {
                 string screen = phone.Tap("tap: All machines");
@@ -274,11 +264,7 @@ namespace Shopfloor.Tests
         public void ServerErrorWhileAListLoadsShowsItsMessageAndKeepsThePage()
         {
             // A device without an id breaks the server's device list (it answers 500); groups still load.
-            var data = JsonNode.Parse(File.ReadAllText(SAMPLE), documentOptions: new System.Text.Json.JsonDocumentOptions { CommentHandling = System.Text.Json.JsonCommentHandling.Skip });
-            data["sites"][0]["devices"].AsArray().Add(new JsonObject { ["name"] = "Assembler" });
-            string dataFile = Path.Combine(_Data, "broken-devices.json");
-            File.WriteAllText(dataFile, data.ToJsonString());
-            using var server = new Server(dataFile);
+            using var server = new Server(DataFile(data => data["sites"][0]["devices"].AsArray().Add(new JsonObject { ["name"] = "Assembler" })));
 
             using var phone = new Phone(_Data);
             Assert.Contains("label: Hall A", phone.LogIn(server));

@@ -19,17 +19,8 @@ namespace Shopfloor.Tests
     /// Push notifications through the device: the settings page registering the phone with the
     /// server, the Firebase token, received messages and opening them; the registration mapping.
     /// </summary>
-    public class PushNotificationJobTests : IDisposable
+    public class PushNotificationJobTests : JobTest
     {
-        private readonly Server _Server = new Server();
-        private readonly string _Data = Directory.CreateTempSubdirectory("phone").FullName;
-
-        public void Dispose()
-        {
-            _Server.Dispose();
-            Directory.Delete(_Data, true);
-        }
-
         [Fact]
         public void SwitchesKeepThePhonesRegistrationOnTheServer()
         {

@@ -16,11 +16,12 @@ namespace Shopfloor.Tests
     public sealed class Server : IDisposable
     {
         public const string SITE = "site1";
+        public static readonly string SAMPLE = Path.Combine(AppContext.BaseDirectory, "sample-site.json");
         private readonly WebApplication _App;
 
         public Server(string dataFile = null)
         {
-            _App = ShopfloorServer.ShopfloorServerHost.Start(dataFile ?? Path.Combine(AppContext.BaseDirectory, "sample-site.json"));
+            _App = ShopfloorServer.ShopfloorServerHost.Start(dataFile ?? SAMPLE);
             Url = _App.Urls.First();
         }
 

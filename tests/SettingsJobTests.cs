@@ -17,19 +17,10 @@ namespace Shopfloor.Tests
     /// The settings jobs (dark mode and the app's theme choice, language, system information, factory
     /// reset) and the ends of a session (logout, 401) through the device; the heartbeat bands directly.
     /// </summary>
-    public class SettingsJobTests : IDisposable
+    public class SettingsJobTests : JobTest
     {
         private const string LIGHT = "background #FFFFFFFF theme MainTheme_Light";
         private const string DARK = "background #FF121212 theme MainTheme_Dark";
-        private readonly Server _Server = new Server();
-        private readonly string _Data = Directory.CreateTempSubdirectory("phone").FullName;
-
-        public void Dispose()
-        {
-            _Server.Dispose();
-            Directory.Delete(_Data, true);
-        }
-
         private static Phone OpenSettings(Phone phone)
         {
             phone.Tap("menu");
@@ -50,15 +41,6 @@ namespace Shopfloor.Tests
             phone.Tap("LOGIN AGAIN");
             phone.Type("entry: (Password)", "admin");
             return phone.Tap("button: LOGIN");
-        }
-
-        private string DataFile(Action<JsonNode> change)
-        {
-            var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sample-site.json")), documentOptions: new System.Text.Json.JsonDocumentOptions { CommentHandling = System.Text.Json.JsonCommentHandling.Skip });
-            change(data);
-            string dataFile = Path.Combine(_Data, "site.json");
-            File.WriteAllText(dataFile, data.ToJsonString());
-            return dataFile;
         }
 
         [Fact]
@@ -191,7 +173,7 @@ namespace Shopfloor.Tests
             phone.LogIn(_Server);
             // The server starts again on the same address and no longer knows the app's token.
             _Server.Dispose();
-            var server = ShopfloorServer.ShopfloorServerHost.Start(Path.Combine(AppContext.BaseDirectory, "sample-site.json"), _Server.Url);
+            var server = ShopfloorServer.ShopfloorServerHost.Start(Server.SAMPLE, _Server.Url);
             try
             {
                 OpenSettings(phone);
