@@ -207,5 +207,17 @@ namespace Shopfloor.Tests
                 Assert.Contains("label: Hall A", phone.Screen);
             }
         }
+
+        [Fact]
+        public void AfterLogoutAndANewLoginATabChangeLoadsOnlyTheShownMainPage()
+        {
+            using var phone = new Phone(_Data);
+            phone.LogIn(_Server);
+            phone.Tap("menu");
+            phone.Tap("Log out");
+            Relogin(phone);
+            _Server.Dispose();
+            Assert.Single(Regex.Matches(phone.Tap("tap: All machines"), "dialog: Not authorized"));
+        }
     }
 }

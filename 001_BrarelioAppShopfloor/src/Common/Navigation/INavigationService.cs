@@ -27,6 +27,8 @@ namespace Brarelio.App.Shopfloor.Common.Navigation
 
         Page GetCurrentNavigationRootPage();
 
+        Page GetCurrentPage();
+
         void BottomControlDetailPageChanged(SelectedTabItem selectedTabItem);
 
         /// <summary>

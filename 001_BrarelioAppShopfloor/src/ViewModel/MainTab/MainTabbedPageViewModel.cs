@@ -48,8 +48,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
         private readonly IEnumerable<SelectedTabItem> _TappedPages = new List<SelectedTabItem>{ SelectedTabItem.Favorites, SelectedTabItem.AllGroups, SelectedTabItem.AllMachines};
         private bool _IsSortIconVisible = true;
         /// <summary>
-        /// Subscribes to tab changes for the app's lifetime; the three child view models share
-        /// these same services.
+        /// Subscribes to tab changes while its page is the shown main page; the three child view
+        /// models share these same services.
         /// </summary>
         public MainTabbedPageViewModel(INavigationService navigationService, IBusinessService businessService,
             ISettingsService settingsService, IFavoriteSettingService favoriteSettingService,
@@ -243,6 +243,14 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
 
         private void NavigationService_CurrentTabChanged(object sender, SelectedTabItem e)
         {
+            // A main page that was replaced (logout and login, a new language) lets go of the
+            // app-wide tab changes, so only the shown main page refreshes its lists.
+            if (_NavigationService.GetCurrentPage().BindingContext != this)
+            {
+                _NavigationService.CurrentTabChanged -= NavigationService_CurrentTabChanged;
+                return;
+            }
+
             // Zero is the enum's default value here, treated as Favorites; any value other than
             // zero or AllMachines falls back to AllGroups.
             if (e == 0)
