@@ -72,20 +72,65 @@ namespace Shopfloor.Tests
         }
 
         [Fact]
-        public void NewFirebaseTokenIsTheHandleOfTheNextRegistration()
+        public void SwitchingOffOneCustomTypeKeepsTheOthers()
         {
             using var phone = new Phone(_Data);
             phone.LogIn(_Server);
-            phone.Do("token tok-1");
             OpenPushNotificationPage(phone);
             Toggle(phone, "Show notifications");
-            string id = Registrations().Single().Id;
-
-            phone.Do("token tok-2");
-            Toggle(phone, "Process values");
+            Toggle(phone, "Show custom notifications");
+            Toggle(phone, "Maintenance");
+            Toggle(phone, "Shift change");
+            Toggle(phone, "Maintenance");
             Notification registration = Registrations().Single();
-            Assert.Equal((id, "tok-2"), (registration.Id, registration.Handle));
-            Assert.Equal(new[] { "ProcessValues" }, registration.InfoLogTypes);
+            Assert.Contains(ApiNotificationType.Custom, registration.Types);
+            Assert.Equal(new[] { "shiftChange" }, registration.CustomNotificationTypes);
+            phone.Tap("] up");
+            phone.Do("tap " + NumberAfter(phone, "Push notifications"));
+            Assert.Equal("on", Switch(phone, "Show custom notifications"));
+        }
+
+        [Fact]
+        public void NewFirebaseTokenIsTheHandleOfTheNextRegistration()
+        {
+            string id;
+            using (var phone = new Phone(_Data))
+            {
+                phone.LogIn(_Server);
+                phone.Do("token tok-1");
+                OpenPushNotificationPage(phone);
+                Toggle(phone, "Show notifications");
+                id = Registrations().Single().Id;
+
+                phone.Do("token tok-2");
+                Toggle(phone, "Process values");
+                Notification registration = Registrations().Single();
+                Assert.Equal((id, "tok-2"), (registration.Id, registration.Handle));
+                Assert.Equal(new[] { "ProcessValues" }, registration.InfoLogTypes);
+                phone.Do("token tok-3");
+            }
+            // The next start hands the new token to the registration, which keeps its types.
+            using (new Phone(_Data))
+            {
+                Notification registration = Registrations().Single();
+                Assert.Equal((id, "tok-3"), (registration.Id, registration.Handle));
+                Assert.Equal(new[] { "ProcessValues" }, registration.InfoLogTypes);
+            }
+        }
+
+        [Fact]
+        public void ThePhonesFirstTokenIsTheHandleOfItsRegistration()
+        {
+            using (var phone = new Phone(_Data))
+            {
+                phone.LogIn(_Server);
+            }
+            string handle = Registrations().Single().Handle;
+            Assert.NotEmpty(handle);
+            using (new Phone(_Data))
+            {
+                Assert.Equal(handle, Registrations().Single().Handle);
+            }
         }
 
         [Fact]

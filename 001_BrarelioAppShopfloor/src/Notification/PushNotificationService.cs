@@ -151,10 +151,18 @@ namespace Brarelio.App.Shopfloor.Notification
         {
             try
             {
-                // A platform handle that is not the registered one gets a new hub registration.
+                // A platform handle that is not the registered one gets a new hub registration, or
+                // replaces the older handle in the existing one, which keeps its types.
                 if (NewNotificationHandle != RegisteredNotificationHandle)
                 {
-                    RegisterOnAzureNotificationHub(NewNotificationHandle);
+                    if (string.IsNullOrEmpty(RegisteredNotificationHandle))
+                    {
+                        RegisterOnAzureNotificationHub(NewNotificationHandle);
+                    }
+                    else
+                    {
+                        Task.Run(async () => await UpdateAzureNotificationHubRegistration()).Wait();
+                    }
                 }
 
                 return NewNotificationHandle == RegisteredNotificationHandle;
@@ -352,20 +360,21 @@ namespace Brarelio.App.Shopfloor.Notification
             {
                 if (customNotificationKey != null)
                 {
-                    // The key is removed before the type. For Custom, removing the type drops
-                    // every custom registration, not just this key.
+                    // With a key only that key goes; the type stays for the other custom keys.
                     _ActiveNotificationRegistration.CustomNotificationTypes
                         .Remove(customNotificationKey);
                 }
-
-                _ActiveNotificationRegistration.NotificationTypes.Remove(notificationType);
+                else
+                {
+                    _ActiveNotificationRegistration.NotificationTypes.Remove(notificationType);
+                }
 
 
                 Task<ActiveNotificationRegistration> t = Task.Run(async () => await UpdateAzureNotificationHubRegistration());
                 t.Wait();
-                // Success requires the server to no longer list the type and, when a key was
-                // given, the key.
-                if (t.Result != null && !t.Result.NotificationTypes.Contains(notificationType))
+                // Success requires the server to no longer list the key when one was given, else
+                // the type.
+                if (t.Result != null && (customNotificationKey != null || !t.Result.NotificationTypes.Contains(notificationType)))
                 {
                     if (customNotificationKey != null)
                     {

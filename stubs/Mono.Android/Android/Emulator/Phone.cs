@@ -103,6 +103,12 @@ namespace Android.Emulator
             Application = (Android.App.Application)Activator.CreateInstance(app.ApplicationType ?? typeof(Android.App.Application));
             Application.Attach(new ContextImpl(new Resources(new Configuration(SystemConfiguration))));
             Application.OnCreate();
+            // Firebase hands the app its first token at its first start; the data folder keeps it.
+            var token = Path.Combine(dataDirectory, "firebase-token");
+            if (File.Exists(token))
+                FirebaseToken = File.ReadAllText(token);
+            else
+                DeliverToken(Guid.NewGuid().ToString("N"));
         }
 
         /// <summary>Starts the activity an intent names, as the launcher or another app would.</summary>
@@ -205,6 +211,7 @@ namespace Android.Emulator
         public static void DeliverToken(string token)
         {
             FirebaseToken = token;
+            File.WriteAllText(Path.Combine(DataDirectory, "firebase-token"), token);
             MessagingService().OnNewToken(token);
         }
 
