@@ -45,6 +45,8 @@ namespace Android.Emulator
         /// <summary>The app's Firebase registration token, the last one handed to it.</summary>
         public static string FirebaseToken { get; set; }
 
+        static string FirebaseTokenFile => Path.Combine(DataDirectory, "firebase-token");
+
         /// <summary>The network switch: off, the connectivity manager has no active network and
         /// outgoing HTTP fails.</summary>
         public static bool NetworkConnected { get; set; } = true;
@@ -104,9 +106,8 @@ namespace Android.Emulator
             Application.Attach(new ContextImpl(new Resources(new Configuration(SystemConfiguration))));
             Application.OnCreate();
             // Firebase hands the app its first token at its first start; the data folder keeps it.
-            var token = Path.Combine(dataDirectory, "firebase-token");
-            if (File.Exists(token))
-                FirebaseToken = File.ReadAllText(token);
+            if (File.Exists(FirebaseTokenFile))
+                FirebaseToken = File.ReadAllText(FirebaseTokenFile);
             else
                 DeliverToken(Guid.NewGuid().ToString("N"));
         }
@@ -211,7 +212,7 @@ namespace Android.Emulator
         public static void DeliverToken(string token)
         {
             FirebaseToken = token;
-            File.WriteAllText(Path.Combine(DataDirectory, "firebase-token"), token);
+            File.WriteAllText(FirebaseTokenFile, token);
             MessagingService().OnNewToken(token);
         }
 
