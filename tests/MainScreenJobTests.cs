@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Brarelio.App.Shopfloor.BusinessLogic;
 using Brarelio.App.Shopfloor.BusinessLogic.Model;
 using Group = Brarelio.App.Shopfloor.BusinessLogic.Model.Group;
 using Brarelio.App.Shopfloor.BusinessLogic.Model.Base;
@@ -391,6 +392,10 @@ namespace Shopfloor.Tests
             UpdateLogic.DoUpdate(Groups("A"), ref rows, () => new Row());
             Assert.Same(list, rows);
             Assert.Equal(new[] { "A" }, rows.Select(x => x.Item.Id));
+
+            // Without a creator known rows are still updated and kept, and no row is made.
+            UpdateLogic.DoUpdate(Groups("A", "D"), ref rows, null);
+            Assert.Equal(new[] { "A" }, rows.Select(x => x.Item.Id));
         }
 
         [Fact]
@@ -398,11 +403,16 @@ namespace Shopfloor.Tests
         {
             using var server = new Server();
             IBusinessService business = new BusinessService();
-            business.Configure(server.Logic());
+            var handler = server.LoggedInHandler();
+            business.Configure(server.Logic(handler));
             var groups = new AllGroupViewModel(null, business, null, null, new IosDevice(), null, null, null, null) { ItemsPerPage = 1 };
 
             Assert.True(Load(groups, RefreshType.ForceRestart));
             Assert.Equal(new[] { "Hall A", "Hall B" }, groups.AllGroupItemViewModels.Select(x => x.Group.Name));
+            // A failed next page (here a site the token is not for) is asked for again by the next load.
+            business.Configure(new Logic("site2", server.Client(handler), new BrarelioShopFloorResponseHandler()));
+            Assert.True(Load(groups, RefreshType.ContinueLoading));
+            business.Configure(server.Logic(handler));
             Assert.True(Load(groups, RefreshType.ContinueLoading));
             Assert.Equal(3, groups.AllGroupItemViewModels.Count);
             Assert.False(Load(groups, RefreshType.ContinueLoading));

@@ -69,6 +69,12 @@ namespace Shopfloor.Tests
             Toggle(phone, "Show notifications");
             Assert.Empty(Registrations());
             Assert.DoesNotContain("label: Alarms", phone.Screen);
+
+            // An update the server does not answer leaves the switch off.
+            Toggle(phone, "Show notifications");
+            _Server.Dispose();
+            phone.Do("toggle " + NumberAfter(phone, "Alarms"));
+            Assert.Equal("off", Switch(phone, "Alarms"));
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials.DeviceDisplay: the main display's size in pixels.
+// Stand-in for Xamarin.Essentials.DeviceDisplay: the main display's height in pixels and its density.
 #if __ANDROID__
 using Android.App;
 #endif
@@ -7,12 +7,15 @@ namespace Xamarin.Essentials
 {
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double height)
+        public DisplayInfo(double height, double density)
         {
             Height = height;
+            Density = density;
         }
 
         public double Height { get; }
+
+        public double Density { get; }
     }
 
     public static class DeviceDisplay
@@ -22,7 +25,8 @@ namespace Xamarin.Essentials
             get
             {
 #if __ANDROID__
-                return new DisplayInfo(Application.Context.Resources.DisplayMetrics.HeightPixels);
+                var metrics = Application.Context.Resources.DisplayMetrics;
+                return new DisplayInfo(metrics.HeightPixels, metrics.Density);
 #else
                 throw new NotImplementedInReferenceAssemblyException();
 #endif

@@ -188,9 +188,9 @@ namespace Brarelio.App.Shopfloor.Controls
                 }
                 else if (Device.RuntimePlatform == "iOS")
                 {
-                    // Xamarin.Essentials reports this height in physical pixels, not
-                    // device-independent units.
-                    HeightRequest = DeviceDisplay.MainDisplayInfo.Height;
+                    // Xamarin.Essentials reports this height in physical pixels, so it is divided
+                    // by the density to give device-independent units.
+                    HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
                 }
 
                 // Unlike itemsPerRow, the span ignores the margin, and itemWidth is truncated to

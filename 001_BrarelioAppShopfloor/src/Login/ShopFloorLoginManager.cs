@@ -74,10 +74,12 @@ namespace Brarelio.App.Shopfloor.Login
 
                         try
                         {
-                            // The endpoint is set before the site id, and the auth URL is read
+                            // The site id is read first, so a URL without one changes nothing. The
+                            // endpoint is set before the site id, and the auth URL is read
                             // afterwards, since it may depend on both.
+                            string siteId = urlSplit[1];
                             _EndPointManager.ServerEndpoint = urlSplit[0];
-                            _EndPointManager.SiteId = urlSplit[1];
+                            _EndPointManager.SiteId = siteId;
                             _OAuth2AuthorizationHandler.SetAuthUrl(_EndPointManager.AuthUrl);
                             return UrlCheck.Ok;
                         }

@@ -214,10 +214,15 @@ namespace Brarelio.App.Shopfloor.Notification
                 _NotificationRegistration.CustomNotificationTypes =
                     ActiveNotificationRegistration.CustomNotificationTypes;
 
-                // The server's reply replaces the request object; if the reply is null, later
-                // calls skip the null-guarded steps.
-                _NotificationRegistration =
+                // The server's reply replaces the request object; a null reply means the update
+                // failed, so the request object is kept and null is returned.
+                var confirmedRegistration =
                     await Task.Run(() => _BusinessService.UpdateNotification(_NotificationRegistration));
+                if (confirmedRegistration == null)
+                {
+                    return null;
+                }
+                _NotificationRegistration = confirmedRegistration;
 
                 if (_NotificationRegistration?.Handle != null &&
                     _NotificationRegistration.Handle.Equals(NewNotificationHandle))

@@ -177,8 +177,13 @@ namespace Brarelio.App.Shopfloor.ViewModel.Base
             catch (AggregateException ex)
 			{
 				// The cancellation from a failed load surfaces here as an AggregateException; the
-				// finally block still clears IsBusy.
+				// finally block still clears IsBusy. A failed later page is taken back, so the next
+				// continue-loading asks for it again.
 				Console.WriteLine(ex);
+				if (Page > 1)
+				{
+					--Page;
+				}
 			}
 			finally
 			{

@@ -116,12 +116,15 @@ namespace Brarelio.App.Shopfloor.ViewModel.Base
                                     // inserted at i.
                                     viewModels.Remove(vmToRemove);
                                 }
-                                var viewModel = creator();
-                                viewModel.Item = newValues[i];
-                                viewModels.Insert(i, viewModel);
+                                if (creator != null)
+                                {
+                                    var viewModel = creator();
+                                    viewModel.Item = newValues[i];
+                                    viewModels.Insert(i, viewModel);
+                                }
                             }
                         }
-                        else
+                        else if (creator != null)
                         {
                             var viewModel = creator();
                             viewModel.Item = newValues[i];

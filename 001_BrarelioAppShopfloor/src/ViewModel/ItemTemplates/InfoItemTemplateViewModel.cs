@@ -81,11 +81,14 @@ namespace Brarelio.App.Shopfloor.ViewModel.ItemTemplates
             // notifications.
             InfoItem.Id = details.Id;
             if (InfoItem.Name != details.Name)
+            {
                 InfoItem.Name = details.Name;
+                SetItemDependentValues();
+            }
             if (InfoItem.TimeStamp != details.TimeStamp)
                 InfoItem.TimeStamp = details.TimeStamp;
-            // Text and icon depend only on the type, so they are recalculated only when it
-            // changes.
+            // Text and icon depend only on the type, so they are recalculated when it changes; an
+            // alarm's shown name follows its name above.
             if (InfoItem.Type != details.Type)
             {
                 InfoItem.Type = details.Type;
@@ -98,6 +101,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.ItemTemplates
             // A null type leaves Text and PathToIcon at their previous values.
             if (InfoItem?.Type != null)
             {
+                Name = null;
+                IsNameAvailable = false;
                 if (!_InfoTypeResources.ContainsKey(InfoItem.Type))
                 {
                     Text = InfoItem.Type;
@@ -108,8 +113,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.ItemTemplates
                     Text = _InfoTypeResources[InfoItem.Type].Item1;
                     PathToIcon = _ResourceManager.GetPathToIcon(_InfoTypeResources[InfoItem.Type].Item2);
 
-                    // Name and IsNameAvailable are set only for Alarms and never reset, so a later
-                    // change to another type keeps the old name visible.
+                    // Name and IsNameAvailable are set only for Alarms; any other type clears them
+                    // above.
                     if (InfoItem.Type.Equals(InfoItemTypeHelper.GetKeyOfEnum(InfoTypeKey.Alarms)))
                     {
                         Name = InfoItem.Name;
@@ -121,6 +126,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.ItemTemplates
 
                 OnPropertyChanged(nameof(Text));
                 OnPropertyChanged(nameof(PathToIcon));
+                OnPropertyChanged(nameof(Name));
+                OnPropertyChanged(nameof(IsNameAvailable));
             }
         }
     }

@@ -176,10 +176,13 @@ namespace Brarelio.App.Shopfloor.ViewModel.ItemTemplates
                 OnPropertyChanged(nameof(ProgressColor));
             }
 
+            // The displayed state name is looked up by id, with the raw name as fallback, so a
+            // change of either raises it.
             if (DeviceItem.ProductionStateName != details.ProductionStateName)
+            {
                 DeviceItem.ProductionStateName = details.ProductionStateName;
-            // The displayed state name is looked up by id, with the raw name as fallback, so only
-            // an id change raises it.
+                OnPropertyChanged(nameof(ProductionStateName));
+            }
             if (DeviceItem.ProductionStateId != details.ProductionStateId)
             {
                 DeviceItem.ProductionStateId = details.ProductionStateId;

@@ -46,6 +46,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
 
                 OnPropertyChanged(nameof(InfoItemTemplateViewModels));
                 OnPropertyChanged(nameof(InfoIcons));
+                OnPropertyChanged(nameof(IsNoDataAvailable));
+                OnPropertyChanged(nameof(InfoIconsAvailable));
             }
         }
 

@@ -154,7 +154,9 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
                 {
                     // Subscribes before starting the load, so a handler that finishes
                     // synchronously still reaches the callback. The callback unsubscribes itself,
-                    // so each request moves only one step.
+                    // and a second tap during the load subscribes no second time, so each request
+                    // moves only one step.
+                    _LoadNextDevicesHandler.LoadNextDevicesFinished -= FilteredDevicesHandler_LoadNextDevicesFinished;
                     _LoadNextDevicesHandler.LoadNextDevicesFinished += FilteredDevicesHandler_LoadNextDevicesFinished;
                     _LoadNextDevicesHandler.LoadNextDevices();
                 }

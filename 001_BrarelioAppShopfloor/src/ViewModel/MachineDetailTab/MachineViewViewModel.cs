@@ -237,8 +237,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
                 if (Device.DownTimeReasonName != newDevice.DownTimeReasonName)
                 {
                     Device.DownTimeReasonName = newDevice.DownTimeReasonName;
-                    // The reason name feeds both the down reason text and ShowDownreason, yet here
-                    // only ShowDownreason is notified.
+                    // The reason name feeds both the down reason text and ShowDownreason.
+                    OnPropertyChanged("DownReasonStateName");
                     OnPropertyChanged("ShowDownreason");
                 }
 

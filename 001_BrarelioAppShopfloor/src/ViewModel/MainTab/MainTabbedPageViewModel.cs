@@ -223,13 +223,13 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
 
         public void Refresh()
         {
-            // Throws if CurrentTab is still null, so this must not run before the first tab change
-            // has been raised.
-            if (CurrentTab.FirstOrDefault().Equals(SelectedTabItem.Favorites))
+            // Before the first tab change CurrentTab is null, and the all-groups list, the first
+            // tab shown, is reloaded.
+            if (CurrentTab?.FirstOrDefault() == SelectedTabItem.Favorites)
             {
                 FavoriteViewModel.RefreshCommand.Execute(null);
             }
-            else if (CurrentTab.FirstOrDefault().Equals(SelectedTabItem.AllMachines))
+            else if (CurrentTab?.FirstOrDefault() == SelectedTabItem.AllMachines)
             {
                 // The all-machines and all-groups lists are force-reloaded, while favourites use a
                 // plain refresh.

@@ -133,5 +133,7 @@ namespace Android.Util
     public class DisplayMetrics : Java.Lang.Object
     {
         public int HeightPixels => 1920;
+
+        public float Density => 3;
     }
 }
