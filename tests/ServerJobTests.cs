@@ -184,6 +184,9 @@ namespace Shopfloor.Tests
                 new Brarelio.Common.Api.Client.ApiClient<OAuth2AuthorizationHandler>(_Server.Url, _Server.LoggedInHandler()),
                 new MemoryCache(new MemoryCacheOptions()), new CacheOptionsMonitor(options));
             var direct = _Server.Client();
+            var withoutOptions = new Brarelio.App.Shopfloor.Api.Client.BrarelioAppShopfloorApiClient<OAuth2AuthorizationHandler>(
+                new Brarelio.Common.Api.Client.ApiClient<OAuth2AuthorizationHandler>(_Server.Url, _Server.LoggedInHandler()), new MemoryCache(new MemoryCacheOptions()));
+            Assert.Equal("Press 1", withoutOptions.GetDevice(Server.SITE, "D1").Data.Name);
 
             Assert.Equal(HttpStatusCode.NotFound, cached.GetDevice(Server.SITE, "D99").StatusCode);
             Assert.Equal("Press 1", cached.GetDevice(Server.SITE, "D1").Data.Name);

@@ -90,7 +90,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
             // cache and the next call retries the service.
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
@@ -127,7 +127,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
@@ -165,7 +165,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
@@ -199,7 +199,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
@@ -235,7 +235,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
                 // States, downtime reasons, groups, production states and single users are stored
                 // with the master-data entry options. Devices, sites, logs, orders, user lists and
                 // notification types use the default entry options.
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultMasterDataEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultMasterDataEntryOptions);
             }
 
             return httpResponse;
@@ -269,7 +269,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultMasterDataEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultMasterDataEntryOptions);
             }
 
             return httpResponse;
@@ -302,7 +302,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultMasterDataEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultMasterDataEntryOptions);
             }
 
             return httpResponse;
@@ -334,7 +334,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultMasterDataEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultMasterDataEntryOptions);
             }
 
             return httpResponse;
@@ -370,7 +370,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultMasterDataEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultMasterDataEntryOptions);
             }
 
             return httpResponse;
@@ -402,7 +402,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultMasterDataEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultMasterDataEntryOptions);
             }
 
             return httpResponse;
@@ -435,7 +435,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
@@ -457,7 +457,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
@@ -487,7 +487,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
@@ -509,7 +509,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
@@ -535,7 +535,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultMasterDataEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultMasterDataEntryOptions);
             }
 
             return httpResponse;
@@ -567,7 +567,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultMasterDataEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultMasterDataEntryOptions);
             }
 
             return httpResponse;
@@ -600,7 +600,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultMasterDataEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultMasterDataEntryOptions);
             }
 
             return httpResponse;
@@ -634,7 +634,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
             {
                 // The user list is stored with the default entry options, while a single user from
                 // GetUser uses the master-data options, so the two can expire at different times.
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
@@ -715,7 +715,7 @@ namespace Brarelio.App.Shopfloor.Api.Client
 
             if (httpResponse.IsSuccessful)
             {
-                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions.CurrentValue.DefaultEntryOptions);
+                _memoryCache?.Set(cacheKey, httpResponse, _cacheOptions?.CurrentValue.DefaultEntryOptions);
             }
 
             return httpResponse;
