@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Net;
+using Brarelio.App.Shopfloor.Api.Interface.Container;
+using Brarelio.App.Shopfloor.Api.Interface.Model;
 using Brarelio.App.Shopfloor.BusinessLogic;
 using Brarelio.App.Shopfloor.BusinessLogic.Exception;
 using Brarelio.Common.Api.Client;
@@ -46,6 +49,18 @@ namespace Shopfloor.Tests
             var response = new HttpResponse(status, "{\"title\":\"x\",\"status\":" + (int)status + ",\"incident\":\"AB12-CD34EF-GH56IJ-KL78\"}");
             var exception = Assert.Throws(expected, () => new BrarelioShopFloorResponseHandler().CheckResponse(response));
             Assert.Equal("AB12-CD34EF-GH56IJ-KL78", ((ResponseExceptionBase)exception).Incident);
+        }
+
+        [Fact]
+        public void ContainersHoldingTheSameItemsInAnotherOrderHashAlike()
+        {
+            var orders = new OrderContainer { QualityRate = 90, Orders = new List<Order> { new Order("O1"), new Order("O2") } };
+            var reordered = new OrderContainer { QualityRate = 90, Orders = new List<Order> { new Order("O2"), new Order("O1") } };
+            Assert.Equal(orders, reordered);
+            Assert.Equal(orders.GetHashCode(), reordered.GetHashCode());
+            var logs = new InfoLogContainer { InfoLogs = new List<InfoLog> { new InfoLog("I1"), null } };
+            var reorderedLogs = new InfoLogContainer { InfoLogs = new List<InfoLog> { null, new InfoLog("I1") } };
+            Assert.Equal(logs.GetHashCode(), reorderedLogs.GetHashCode());
         }
 
         [Fact]

@@ -47,11 +47,8 @@ namespace Brarelio.App.Shopfloor.Api.Interface.Container
 
             foreach(var value in InfoLogs ?? Enumerable.Empty<InfoLog>())
             {
-                // The hash depends on element order, which equality ignores, so equal containers
-                // can hash differently. Because the null-coalescing operator binds more loosely
-                // than addition, the fallback applies to the whole sum; a null element turns it
-                // into 0 and resets the hash.
-                hash = (hash * 31) + value?.GetHashCode() ?? default(int);
+                // A sum ignores element order, as equality does, and a null element adds 0.
+                hash += value?.GetHashCode() ?? default(int);
             }
 
             return hash;

@@ -53,10 +53,8 @@ namespace Brarelio.App.Shopfloor.Api.Interface.Container
 
             foreach (var order in Orders ?? Enumerable.Empty<Order>())
             {
-                // The hash depends on element order, which equality ignores. Because the
-                // null-coalescing operator binds more loosely than addition, a null order resets
-                // the running hash to 0.
-                hash = (hash * 31) + order?.GetHashCode() ?? default(int);
+                // A sum ignores element order, as equality does, and a null order adds 0.
+                hash += order?.GetHashCode() ?? default(int);
             }
 
             return hash;

@@ -33,8 +33,8 @@ namespace Brarelio.App.Shopfloor.Api.Interface.Container
         /// <inheritdoc />
         public override string ToString()
         {
-            // This throws when Data is null, because GetType is called on it.
-            return Status + " " + Data.GetType().Name + ": " + Data.ToString();
+            // A null Data leaves its type name and text empty.
+            return Status + " " + Data?.GetType().Name + ": " + Data?.ToString();
         }
     }
 }

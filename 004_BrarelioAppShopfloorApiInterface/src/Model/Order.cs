@@ -140,9 +140,8 @@ namespace Brarelio.App.Shopfloor.Api.Interface.Model
                 result = result && Equals(TargetCycleTime, other.TargetCycleTime);
                 result = result && Equals(RemainingMaterial, other.RemainingMaterial);
                 result = result && Equals(ProductionOutput, other.ProductionOutput);
-                // Product is never compared, so orders differing only in product still count as
-                // equal in full mode.
                 result = result && Equals(TargetOutput, other.TargetOutput);
+                result = result && Equals(Product, other.Product);
             }
 
             return result;
