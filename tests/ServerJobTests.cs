@@ -30,6 +30,7 @@ namespace Shopfloor.Tests
             var handler = _Server.LoggedInHandler("operator", "shift2");
             Assert.Equal("Bearer", handler.AccessTokenData.TokenType);
             Assert.True(handler.AccessTokenData.RefreshTokenExpirationTime > handler.AccessTokenData.AccessTokenExpirationTime);
+            Assert.True(handler.AccessTokenData.ExpiresIn > 0);
             Assert.Equal(12, _Server.Logic(handler).GetDeviceIds().Count);
         }
 

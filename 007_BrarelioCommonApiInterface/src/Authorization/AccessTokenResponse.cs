@@ -40,6 +40,8 @@ namespace Brarelio.Common.Api.Interface.Authorization {
             TokenType = response.TokenType;
             AccessToken = response.AccessToken;
             RefreshToken = response.RefreshToken;
+            ExpiresIn = response.ExpiresIn;
+            Scope = response.Scope;
             if (!string.IsNullOrEmpty(AccessToken)) {
                 int expiresIn = response.ExpiresIn;
                 if (expiresIn > 0) {
