@@ -190,6 +190,11 @@ namespace Brarelio.Common.App.Login.ViewModel
                             break;
                     }
                 }
+                catch (Exception)
+                {
+                    await _DialogService.ShowAlertAsync(AppResources.ERROR_OCCURRED, AppResources.ERROR, AppResources.OK);
+                    IsBusy = false;
+                }
             });
         }
 

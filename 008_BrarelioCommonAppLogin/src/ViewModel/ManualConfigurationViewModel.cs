@@ -100,7 +100,7 @@ namespace Brarelio.Common.App.Login.ViewModel
                 string url = Server + "/sites/" + NameOfInstallation;
                 // Results other than the four listed, such as QrEmptyOrNull or ScanFailed, show no
                 // alert and stay on this page.
-                switch (_LoginManager.SetAndVerifyUrlAsync(url).Result)
+                switch (await _LoginManager.SetAndVerifyUrlAsync(url))
                 {
                     case UrlCheck.NoInternet:
                         await _DialogService.ShowAlertAsync(AppResources.NO_INTERNET_CONNECTION_AVAILABLE, AppResources.INTERNET_CONNECTION, AppResources.OK);

@@ -151,12 +151,13 @@ namespace Brarelio.Common.App.Login.ViewModel
         }
 
         /// <summary>
-        /// Does nothing once the user has cancelled. _IsProcessed is set and analysis stops before
-        /// the check, so frames arriving meanwhile are ignored.
+        /// Does nothing once the user has cancelled, or while an earlier result is processed.
+        /// _IsProcessed is set and analysis stops before the check, so frames arriving meanwhile,
+        /// also those already queued for the main thread, are ignored.
         /// </summary>
         private async void ScanQrCode()
         {
-            if (IsScanning == true)
+            if (IsScanning == true && _IsProcessed != true)
             {
                 _IsProcessed = true;
                 IsAnalyzing = false;
