@@ -28,7 +28,7 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
         public int _NotificationId;
         Bitmap _LargeImage;
 
-        readonly AtomicInteger _AtomicInteger = new AtomicInteger(0);
+        static readonly AtomicInteger _AtomicInteger = new AtomicInteger(0);
         const string FILENAME = "Brarelio";
         string _TextAlarm;
         string _TextProcessValues;
@@ -155,7 +155,7 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
 
         void SendNotification(string deviceId, string title, string body)
         {
-            // Ids start at 1 and increase per service instance, so separate messages do not
+            // Ids start at 1 and increase across service instances, so separate messages do not
             // replace each other's notification.
             _NotificationId = _AtomicInteger.IncrementAndGet();
             var intent = new Intent(this, typeof(MainActivity));
@@ -281,7 +281,8 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
                     return _TextProgressOfOrder;
                 }
 
-                // An unknown info type is shown as its raw name and leaves _LargeImage unchanged.
+                // An unknown info type is shown as its raw name, without a large icon.
+                _LargeImage = null;
                 return infoType;
             }
 
@@ -297,7 +298,7 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
         // Only alarms get a suffix, for example "Alarm: Overheat" when InfoName is "Overheat".
         string GetTitlePostfixForInfoLog(InfoLog infoLog)
         {
-            if (infoLog.InfoType == InfoTypeKey.Alarms.ToString())
+            if (infoLog?.InfoType == InfoTypeKey.Alarms.ToString())
             {
                 return $": {infoLog.InfoName}";
             }
