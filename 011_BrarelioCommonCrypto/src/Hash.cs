@@ -9,10 +9,12 @@ namespace Brarelio.Common.Crypto
 
         public static string HashSha256(this string inputString, bool useSalt = false)
         {
-            SHA256 sha256Hash = SHA256.Create();
-            byte[] bytes = Encoding.UTF8.GetBytes(inputString + (useSalt ? Salt : ""));
+            using (SHA256 sha256Hash = SHA256.Create())
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(inputString + (useSalt ? Salt : ""));
 
-            return GetStringFromHash(sha256Hash.ComputeHash(bytes));
+                return GetStringFromHash(sha256Hash.ComputeHash(bytes));
+            }
         }
 
         public static string GetStringFromHash(byte[] hash)
