@@ -224,7 +224,7 @@ namespace Brarelio.App.Shopfloor.Notification
                 }
                 _NotificationRegistration = confirmedRegistration;
 
-                if (_NotificationRegistration?.Handle != null &&
+                if (_NotificationRegistration.Handle != null &&
                     _NotificationRegistration.Handle.Equals(NewNotificationHandle))
                 {
                     // Only the field is set here, so this handle is not saved to settings, unlike
@@ -232,15 +232,12 @@ namespace Brarelio.App.Shopfloor.Notification
                     _RegisteredNotificationHandle = NewNotificationHandle;
                 }
 
-                if (_NotificationRegistration != null)
-                {
-                    // Rebuilds local state from what the server confirmed, not from what was
-                    // requested.
-                    _ActiveNotificationRegistration = new ActiveNotificationRegistration(
-                        _NotificationRegistration.Types,
-                        _NotificationRegistration.InfoLogTypes,
-                        _NotificationRegistration.CustomNotificationTypes);
-                }
+                // Rebuilds local state from what the server confirmed, not from what was
+                // requested.
+                _ActiveNotificationRegistration = new ActiveNotificationRegistration(
+                    _NotificationRegistration.Types,
+                    _NotificationRegistration.InfoLogTypes,
+                    _NotificationRegistration.CustomNotificationTypes);
 
                 // Assigning to the property saves the registration for the current site.
                 ActiveNotificationRegistration = _ActiveNotificationRegistration;

@@ -80,16 +80,14 @@ namespace Brarelio.App.Shopfloor.ViewModel.ItemTemplates
             // The id is copied unconditionally because nothing shown depends on it for
             // notifications.
             InfoItem.Id = details.Id;
-            if (InfoItem.Name != details.Name)
-            {
+            bool nameChanged = InfoItem.Name != details.Name;
+            if (nameChanged)
                 InfoItem.Name = details.Name;
-                SetItemDependentValues();
-            }
             if (InfoItem.TimeStamp != details.TimeStamp)
                 InfoItem.TimeStamp = details.TimeStamp;
-            // Text and icon depend only on the type, so they are recalculated when it changes; an
-            // alarm's shown name follows its name above.
-            if (InfoItem.Type != details.Type)
+            // Text and icon depend only on the type, and an alarm's shown name on its name, so
+            // they are recalculated, once, when either changes.
+            if (InfoItem.Type != details.Type || nameChanged)
             {
                 InfoItem.Type = details.Type;
                 SetItemDependentValues();
@@ -119,8 +117,6 @@ namespace Brarelio.App.Shopfloor.ViewModel.ItemTemplates
                     {
                         Name = InfoItem.Name;
                         IsNameAvailable = true;
-                        OnPropertyChanged(nameof(Name));
-                        OnPropertyChanged(nameof(IsNameAvailable));
                     }
                 }
 
