@@ -15,7 +15,7 @@ namespace Brarelio.Common.App.Login.View
         private readonly INavigationHandler _NavigationHandler;
 
 
-        public EnterCredentialsPage(INavigationHandler navigation, ILoginManager loginManger,
+        public EnterCredentialsPage(INavigationHandler navigation, ILoginManager loginManager,
             IEndPointManager endPointManager,
             ISecureStorageHandler secureStorageHandler, IDialogService dialogService, string pathToBackgroundImage,
             string pathToLogo)
@@ -24,7 +24,7 @@ namespace Brarelio.Common.App.Login.View
 
             InitializeComponent();
             // The view model shares the navigation handler that the back button uses.
-            BindingContext = new EnterCredentialsViewModel(navigation, loginManger, endPointManager, secureStorageHandler, dialogService, pathToBackgroundImage, pathToLogo, null);
+            BindingContext = new EnterCredentialsViewModel(navigation, loginManager, endPointManager, secureStorageHandler, dialogService, pathToBackgroundImage, pathToLogo, null);
         }
 
         /// <summary>
