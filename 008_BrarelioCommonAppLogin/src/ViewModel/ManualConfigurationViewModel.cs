@@ -77,7 +77,7 @@ namespace Brarelio.Common.App.Login.ViewModel
             _DialogService = dialogService;
             BackgroundImagePath = pathToBackgroundImage;
             LogoImagePath = pathToLogo;
-            BtContinueLoginClickedCommand = new Common.SimpleDelegateCommand(GotEnterCredentialsPage);
+            BtContinueLoginClickedCommand = new Common.SimpleDelegateCommand(GoToEnterCredentialsPage);
             BtCloseClickedCommand = new Common.SimpleDelegateCommand(NavigateBackToLoginPage);
             // These are prefilled from the stored values; empty stored values leave the fields
             // empty.
@@ -91,7 +91,7 @@ namespace Brarelio.Common.App.Login.ViewModel
             _NavigationHandler.NavigateToRoot();
         }
 
-        private async void GotEnterCredentialsPage(object obj)
+        private async void GoToEnterCredentialsPage(object obj)
         {
             // Both fields must be non-empty. Otherwise only the input alert shows, and nothing is
             // checked or stored.
