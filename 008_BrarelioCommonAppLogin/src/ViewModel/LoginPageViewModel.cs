@@ -89,7 +89,7 @@ namespace Brarelio.Common.App.Login.ViewModel
             // do not update the button.
             SetLoginAgainButton();
             BtScanQrClickedCommand = new Common.SimpleDelegateCommand(ScanQrCode);
-            BtLoginAgainClickedCommand = new Common.SimpleDelegateCommand(LoginAgainClickedForwardToEnterCredentialsPageAsync);
+            BtLoginAgainClickedCommand = new Common.SimpleDelegateCommand(LoginAgainClickedForwardToEnterCredentialsPage);
             BtManualConfigurationClickedCommand = new Common.SimpleDelegateCommand(GoToManualConfigurationPage);
         }
 
@@ -180,7 +180,7 @@ namespace Brarelio.Common.App.Login.ViewModel
         /// This goes straight to credential entry using the stored endpoint; no URL check runs on
         /// this path.
         /// </summary>
-        private void LoginAgainClickedForwardToEnterCredentialsPageAsync(object obj)
+        private void LoginAgainClickedForwardToEnterCredentialsPage(object obj)
         {
             _NavigationHandler.NavigateToPage(new EnterCredentialsPage(_NavigationHandler,
                 _LoginManager,
