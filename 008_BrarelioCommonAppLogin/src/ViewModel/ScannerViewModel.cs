@@ -137,8 +137,7 @@ namespace Brarelio.Common.App.Login.ViewModel
                     try
                     {
                         IsBusy = true;
-                        Action action = new Action(ScanQrCode);
-                        _LoginDeviceWrapper.BeginInvokeOnMainThread(action);
+                        _LoginDeviceWrapper.BeginInvokeOnMainThread(ScanQrCode);
                         IsBusy = false;
                     }
                     catch (Exception)
