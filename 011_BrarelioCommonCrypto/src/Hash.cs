@@ -21,9 +21,9 @@ namespace Brarelio.Common.Crypto
         {
             var hashString = new StringBuilder();
 
-            foreach (var t in hash)
+            foreach (var hashByte in hash)
             {
-                hashString.Append(t.ToString("X2"));
+                hashString.Append(hashByte.ToString("X2"));
             }
 
             return hashString.ToString();
