@@ -77,7 +77,9 @@ namespace Brarelio.Common.Serialization.Json
             }
         };
 
-        /// <param name="nullablePropertiesAsJsonNull">False leaves properties holding null out of the JSON.</param>
+        /// <summary>
+        /// Used when nullablePropertiesAsJsonNull is false: properties holding null are left out of the JSON.
+        /// </summary>
         private static JsonSerializerSettings WithoutNullValues(JsonSerializerSettings settings) => new JsonSerializerSettings()
         {
             ContractResolver = settings.ContractResolver,
