@@ -9,8 +9,8 @@ namespace Brarelio.Common.Api.Client {
 		public const string MESSAGE_TEMPLATE_WITHOUT_ERROR = "{HttpRequest}\n{HttpRequestBody}\n{HttpStatusCode}: {HttpStatusMessage}\n{HttpResponseBody}";
 
 		/// <summary>
-		/// Error responses go through the unrestricted logger, so failures are always written;
-		/// successful exchanges use LimitedLog.
+		/// Responses that carry an error message go through the unrestricted logger, so they are
+		/// always written; all others, failed status codes included, use LimitedLog.
 		/// </summary>
 		public static void Log(this ILogger logger, HttpResponse httpResponse, LogLevel logLevel = LogLevel.Information) {
 			if (httpResponse.ErrorMessage is not null) {
