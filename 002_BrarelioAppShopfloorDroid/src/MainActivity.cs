@@ -125,7 +125,7 @@ namespace Brarelio.App.Shopfloor.Droid
         private void CreateNotificationChannel()
         {
             // Notification channels exist only from API 26; earlier versions post without one.
-            if ((int)Build.VERSION.SdkInt < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 return;
             }
