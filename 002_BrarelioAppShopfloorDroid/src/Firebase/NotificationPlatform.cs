@@ -19,9 +19,9 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
         /// </summary>
         public bool IsRegisteredForNotifications()
         {
-            var notificationManger = AndroidX.Core.App.NotificationManagerCompat.From(Application.Context);
+            var notificationManager = AndroidX.Core.App.NotificationManagerCompat.From(Application.Context);
 
-            return notificationManger.AreNotificationsEnabled();
+            return notificationManager.AreNotificationsEnabled();
         }
 
         public string GetCurrentToken()
