@@ -28,7 +28,7 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
         public int _NotificationId;
         Bitmap _LargeImage;
 
-        static readonly AtomicInteger _AtomicInteger = new AtomicInteger(0);
+        static readonly AtomicInteger _NotificationIdCounter = new AtomicInteger(0);
         const string FILENAME = "Brarelio";
         string _TextAlarm;
         string _TextProcessValues;
@@ -157,7 +157,7 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
         {
             // Ids start at 1 and increase across service instances, so separate messages do not
             // replace each other's notification.
-            _NotificationId = _AtomicInteger.IncrementAndGet();
+            _NotificationId = _NotificationIdCounter.IncrementAndGet();
             var intent = new Intent(this, typeof(MainActivity));
             intent.AddFlags(ActivityFlags.ClearTop);
             intent.PutExtra("message", body);
@@ -190,8 +190,8 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
         // an empty string.
         string GetSavedTranslation(string key)
         {
-            var package = Application.Context.CreatePackageContext(Application.Context.PackageName, PackageContextFlags.IgnoreSecurity);
-            _SharedPrefs = package.GetSharedPreferences(FILENAME, FileCreationMode.Private);
+            var packageContext = Application.Context.CreatePackageContext(Application.Context.PackageName, PackageContextFlags.IgnoreSecurity);
+            _SharedPrefs = packageContext.GetSharedPreferences(FILENAME, FileCreationMode.Private);
             var serializedValue = _SharedPrefs.GetString(key, string.Empty);
 
             // Values are normally stored as JSON strings; if that parse fails, the raw stored text
@@ -286,7 +286,7 @@ namespace Brarelio.App.Shopfloor.Droid.Firebase
                 return infoType;
             }
 
-            // Types other than Reason and InfoLog fall back to the enum name.
+            // Types other than Downreasons and InfoLogs fall back to the enum name.
             return type.ToString();
         }
 
