@@ -42,28 +42,27 @@ namespace Brarelio.Common.App.Themes.Abstractions
             if (mergedDictionaries != null)
             {
                 // we gotta get the inner MergeDictionaries
-                var innerMergedDictionaries = mergedDictionaries
+                var themeSlot = mergedDictionaries
                     .OfType<BrarelioCommonAppThemesResourceDictionary>()
                     .ElementAt(0)
                     .MergedDictionaries
                     .ElementAt(0);
-                // Clearing first keeps exactly one theme dictionary in the slot, so the newly
-                // added theme's keys are the only ones resolved and no stale colours from the
-                // previous theme remain.
-                innerMergedDictionaries.Clear();
+                // Clear empties only the slot's own keys, not a theme merged into it earlier; the
+                // theme added below is merged last, so its keys are the ones resolved.
+                themeSlot.Clear();
 
                 switch (theme)
                 {
                     case Themes.Light:
-                        innerMergedDictionaries.Add(new LightTheme());
+                        themeSlot.Add(new LightTheme());
                         break;
                     case Themes.Dark:
-                        innerMergedDictionaries.Add(new DarkTheme());
+                        themeSlot.Add(new DarkTheme());
                         break;
                     // Any value outside Light and Dark, such as a cast integer, falls back to the
                     // light theme.
                     default:
-                        innerMergedDictionaries.Add(new LightTheme());
+                        themeSlot.Add(new LightTheme());
                         break;
                 }
             }
