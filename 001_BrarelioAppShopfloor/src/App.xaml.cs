@@ -197,14 +197,14 @@ namespace Brarelio.App.Shopfloor
             var systemDarkTheme = _Environment.IsDarkModeEnabled();
             // A null preference means the user never chose, so the system dark mode setting is
             // followed. A stored value always wins over the system setting.
-            var settingBoolean = _SettingsService.GetPreference<bool?>("KEY_DARK_MODE", null);
-            if (!settingBoolean.HasValue)
+            var storedDarkMode = _SettingsService.GetPreference<bool?>("KEY_DARK_MODE", null);
+            if (!storedDarkMode.HasValue)
             {
                 darkTheme = systemDarkTheme;
             }
             else
             {
-                darkTheme = settingBoolean.Value;
+                darkTheme = storedDarkMode.Value;
             }
 
             if (darkTheme)

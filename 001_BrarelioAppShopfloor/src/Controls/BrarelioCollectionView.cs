@@ -182,7 +182,7 @@ namespace Brarelio.App.Shopfloor.Controls
                     int currentNumberOfRows = 1;
                     if (ItemsSource != null)
                     {
-                        currentNumberOfRows = (int)Math.Ceiling((double)ItemsSource.GetCount() / itemsPerRow);
+                        currentNumberOfRows = (int)Math.Ceiling(ItemsSource.GetCount() / itemsPerRow);
                     }
                     HeightRequest = currentNumberOfRows * itemHeight;
                 }

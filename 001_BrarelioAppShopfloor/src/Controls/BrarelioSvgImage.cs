@@ -101,11 +101,11 @@ namespace Brarelio.App.Shopfloor.Controls
                     }
                 }
             }
-            catch (Exception e1)
+            catch (Exception exception)
             {
                 // Failures are logged, not rethrown, so a bad resource name only shows as an empty
                 // image.
-                Console.WriteLine("OnPaintSurface Exception: " + e1);
+                Console.WriteLine("OnPaintSurface Exception: " + exception);
             }
         }
         #endregion

@@ -57,7 +57,7 @@ namespace Brarelio.App.Shopfloor.Controls
                 entries.Add(entry);
             }
 
-            var barChart = new BarChart()
+            return new BarChart()
             {
                 LabelTextSize = 12,
                 MaxValue = yMaxValue,
@@ -65,8 +65,6 @@ namespace Brarelio.App.Shopfloor.Controls
                 Margin = 2,
                 BackgroundColor = SKColors.Transparent
             };
-
-            return barChart;
         }
 	}
 }

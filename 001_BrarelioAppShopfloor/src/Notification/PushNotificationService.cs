@@ -78,14 +78,14 @@ namespace Brarelio.App.Shopfloor.Notification
 
                     // Snapshot of the requested count, taken before the update replaces the
                     // registration, so it can be compared with what the server confirmed.
-                    var activeTypesSize = new List<NotificationType>(_ActiveNotificationRegistration.NotificationTypes).Count;
+                    var activeTypesSize = _ActiveNotificationRegistration.NotificationTypes.Count;
                     // Blocks the calling thread until the server round-trip finishes. Task.Run
                     // keeps the awaited work off the caller's synchronization context.
-                    Task<ActiveNotificationRegistration> t = Task.Run(async () => await UpdateAzureNotificationHubRegistration());
-                    t.Wait();
+                    Task<ActiveNotificationRegistration> updateTask = Task.Run(async () => await UpdateAzureNotificationHubRegistration());
+                    updateTask.Wait();
                     // Enabled only when the server echoes the same number of types that were
                     // requested; for example, 3 sent and 2 returned leaves notifications disabled.
-                    if (t.Result != null && activeTypesSize == t.Result.NotificationTypes.Count)
+                    if (updateTask.Result != null && activeTypesSize == updateTask.Result.NotificationTypes.Count)
                     {
                         _IsNotificationEnabled = true;
                     }
@@ -316,15 +316,15 @@ namespace Brarelio.App.Shopfloor.Notification
                     _ActiveNotificationRegistration.CustomNotificationTypes.Add(customNotificationKey);
                 }
 
-                Task<ActiveNotificationRegistration> t = Task.Run(async () => await UpdateAzureNotificationHubRegistration());
-                t.Wait();
+                Task<ActiveNotificationRegistration> updateTask = Task.Run(async () => await UpdateAzureNotificationHubRegistration());
+                updateTask.Wait();
                 // Success requires the server to confirm the type and, for custom types, also the
                 // key.
-                if (t.Result != null && t.Result.NotificationTypes.Contains(notificationType))
+                if (updateTask.Result != null && updateTask.Result.NotificationTypes.Contains(notificationType))
                 {
                     if (customNotificationKey != null)
                     {
-                        if (t.Result.CustomNotificationTypes.Contains(customNotificationKey))
+                        if (updateTask.Result.CustomNotificationTypes.Contains(customNotificationKey))
                         {
                             return true;
                         }
@@ -372,15 +372,15 @@ namespace Brarelio.App.Shopfloor.Notification
                 }
 
 
-                Task<ActiveNotificationRegistration> t = Task.Run(async () => await UpdateAzureNotificationHubRegistration());
-                t.Wait();
+                Task<ActiveNotificationRegistration> updateTask = Task.Run(async () => await UpdateAzureNotificationHubRegistration());
+                updateTask.Wait();
                 // Success requires the server to no longer list the key when one was given, else
                 // the type.
-                if (t.Result != null && (customNotificationKey != null || !t.Result.NotificationTypes.Contains(notificationType)))
+                if (updateTask.Result != null && (customNotificationKey != null || !updateTask.Result.NotificationTypes.Contains(notificationType)))
                 {
                     if (customNotificationKey != null)
                     {
-                        if (!t.Result.CustomNotificationTypes.Contains(customNotificationKey))
+                        if (!updateTask.Result.CustomNotificationTypes.Contains(customNotificationKey))
                         {
                             return true;
                         }

@@ -10,8 +10,7 @@ namespace Brarelio.App.Shopfloor.Common.Dependency
     {
         public T Get<T>() where T : class
         {
-            var x = Xamarin.Forms.DependencyService.Get<T>();
-            return x;
+            return Xamarin.Forms.DependencyService.Get<T>();
         }
     }
 }

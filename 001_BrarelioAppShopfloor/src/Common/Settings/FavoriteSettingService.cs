@@ -122,24 +122,24 @@ namespace Brarelio.App.Shopfloor.Common.Settings
 
         public bool UpdateGroupId(string groupId, bool isFavorite)
         {
-            bool hasChanged = UpdateId(string.Concat(_SiteId, KEY_SEPARATOR, KEY_FAVORITE_GROUP_IDS), ref _FavoriteGroupIds, groupId, isFavorite);
+            bool isAccepted = UpdateId(string.Concat(_SiteId, KEY_SEPARATOR, KEY_FAVORITE_GROUP_IDS), ref _FavoriteGroupIds, groupId, isFavorite);
             // Push registration is refreshed whenever UpdateId returns true and notifications are
             // on, including calls that changed nothing.
-            if (hasChanged && _PushNotificationService.IsNotificationEnabled)
+            if (isAccepted && _PushNotificationService.IsNotificationEnabled)
             {
                 _PushNotificationService.UpdateAzureNotificationHubRegistration();
             }
-            return hasChanged;
+            return isAccepted;
         }
 
         public bool UpdateDeviceId(string deviceId, bool isFavorite)
         {
-            bool hasChanged = UpdateId(string.Concat(_SiteId, KEY_SEPARATOR, KEY_FAVORITE_DEVICE_IDS), ref _FavoriteDeviceIds, deviceId, isFavorite);
-            if (hasChanged && _PushNotificationService.IsNotificationEnabled)
+            bool isAccepted = UpdateId(string.Concat(_SiteId, KEY_SEPARATOR, KEY_FAVORITE_DEVICE_IDS), ref _FavoriteDeviceIds, deviceId, isFavorite);
+            if (isAccepted && _PushNotificationService.IsNotificationEnabled)
             {
                 _PushNotificationService.UpdateAzureNotificationHubRegistration();
             }
-            return hasChanged;
+            return isAccepted;
         }
 
         /// <summary>
