@@ -112,13 +112,13 @@ namespace Brarelio.App.Shopfloor.Notification
                     case NotificationType.ProgressOfOrder:
                     case NotificationType.ProductionStatusTrigger:
                     case NotificationType.ProcessValues:
-                        AddInfoLogType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.InfoLogs);
+                        AddNotificationRegistrationType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.InfoLogs);
                         break;
                     case NotificationType.DownReason:
-                        AddInfoLogType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.Downreasons);
+                        AddNotificationRegistrationType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.Downreasons);
                         break;
                     case NotificationType.Custom:
-                        AddInfoLogType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.Custom);
+                        AddNotificationRegistrationType(notificationTypes, BusinessLogic.Model.NotificationRegistration.Type.Custom);
                         break;
                 }
             }
@@ -187,7 +187,7 @@ namespace Brarelio.App.Shopfloor.Notification
         /// </summary>
         /// <param name="notificationTypes"></param>
         /// <param name="notificationType"></param>
-        private void AddInfoLogType(List<BusinessLogic.Model.NotificationRegistration.Type> notificationTypes,
+        private void AddNotificationRegistrationType(List<BusinessLogic.Model.NotificationRegistration.Type> notificationTypes,
             BusinessLogic.Model.NotificationRegistration.Type notificationType)
         {
             if (!notificationTypes.Contains(notificationType))
