@@ -135,12 +135,12 @@ namespace Brarelio.App.Shopfloor.ViewModel.Base
                 return;
             }
 
-            if (parameter is RefreshType offset)
+            if (parameter is RefreshType refreshType)
             {
                 // A pull-down restarts at page 1 only when the list is scrolled to the top;
                 // anywhere else it behaves like continue-loading.
-                if (offset == RefreshType.ForceRestart ||
-                    (offset == RefreshType.Pulldown && CollectionViewOnTopScrollPosition))
+                if (refreshType == RefreshType.ForceRestart ||
+                    (refreshType == RefreshType.Pulldown && CollectionViewOnTopScrollPosition))
                 {
                     IsBusy = true;
                     Start();

@@ -28,17 +28,17 @@ namespace Brarelio.App.Shopfloor.ViewModel.Base
             else
             {
                 // Drop view models whose Id the server no longer sends.
-                var currentItems = viewModels.Select(x => x.Item.Id).ToList();
-                var newItems = newValues.Select(x => x.Id).ToList();
-                var removeItems = new List<string>();
-                foreach (var currentItem in currentItems)
+                var currentIds = viewModels.Select(x => x.Item.Id).ToList();
+                var newIds = newValues.Select(x => x.Id).ToList();
+                var idsToRemove = new List<string>();
+                foreach (var currentId in currentIds)
                 {
-                    if (!newItems.Contains(currentItem))
+                    if (!newIds.Contains(currentId))
                     {
-                        removeItems.Add(currentItem);
+                        idsToRemove.Add(currentId);
                     }
                 }
-                foreach (var idToRemove in removeItems)
+                foreach (var idToRemove in idsToRemove)
                 {
                     viewModels.Remove(viewModels.FirstOrDefault(x => x.Item.Id == idToRemove));
                 }
@@ -72,17 +72,17 @@ namespace Brarelio.App.Shopfloor.ViewModel.Base
                 }
                 else if (viewModels.Count == newValues.Count)
                 {
-                    bool found = false;
+                    bool isOrderChanged = false;
                     for (int i = 0; i < newValues.Count; i++)
                     {
                         // Same count but any Id out of place means the order changed.
                         if (viewModels[i].Item.Id != newValues[i].Id)
                         {
-                            found = true;
+                            isOrderChanged = true;
                             break;
                         }
                     }
-                    if (found)
+                    if (isOrderChanged)
                     {
                         // The list is replaced wholesale rather than reordered, so the caller
                         // receives a new instance.
