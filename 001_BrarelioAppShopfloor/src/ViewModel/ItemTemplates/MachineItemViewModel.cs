@@ -69,9 +69,9 @@ namespace Brarelio.App.Shopfloor.ViewModel.ItemTemplates
             get
             {
                 // Same bands as elsewhere: 60 and above top, 10 and below low, the rest middle.
-                if (DeviceItem.OeeCorrected >= 60)
+                if (DeviceItem.OeeCorrected >= Constants.CIRCULAR_PROGRESS_COLOR_TOP_MIDDLE_LIMIT)
                     return _ResourceManager.GetItem<Color>(nameof(ResourceKeys.ProgressColorTopValue));
-                if (DeviceItem.OeeCorrected <= 10)
+                if (DeviceItem.OeeCorrected <= Constants.CIRCULAR_PROGRESS_COLOR_LOW_MIDDLE_LIMIT)
                     return _ResourceManager.GetItem<Color>(nameof(ResourceKeys.ProgressColorLowValue));
                 return _ResourceManager.GetItem<Color>(nameof(ResourceKeys.ProgressColorMiddleValue));
             }

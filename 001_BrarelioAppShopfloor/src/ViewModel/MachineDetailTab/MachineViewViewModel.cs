@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using Brarelio.App.Shopfloor.BusinessLogic.Model;
 using Brarelio.App.Shopfloor.BusinessLogic.Model.Base;
+using Brarelio.App.Shopfloor.Common;
 using Brarelio.App.Shopfloor.Resource;
 using Brarelio.App.Shopfloor.ViewModel.Base;
 using Xamarin.Forms;
@@ -98,14 +99,14 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
                     return 0;
                 }
 
-                var quantity = ((double)Device.Quantity / (double)Device.TargetQuantity) * 100;
+                var progress = (Device.Quantity / Device.TargetQuantity) * 100;
 
-                if (quantity > 100)
+                if (progress > 100)
                 {
-                    quantity = 100;
+                    progress = 100;
                 }
 
-                return quantity;
+                return progress;
             }
         }
 
@@ -117,11 +118,11 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
         {
             get
             {
-                if (Device.OeeCorrected >= 60)
+                if (Device.OeeCorrected >= Constants.CIRCULAR_PROGRESS_COLOR_TOP_MIDDLE_LIMIT)
                 {
                     return _ResourceManager.GetItem<Color>("ProgressColorTopValue");
                 }
-                else if (Device.OeeCorrected <= 10)
+                else if (Device.OeeCorrected <= Constants.CIRCULAR_PROGRESS_COLOR_LOW_MIDDLE_LIMIT)
                 {
                     return _ResourceManager.GetItem<Color>("ProgressColorLowValue");
                 }
@@ -136,11 +137,11 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
         {
             get
             {
-                if (Device.QualityRateCorrected >= 60)
+                if (Device.QualityRateCorrected >= Constants.CIRCULAR_PROGRESS_COLOR_TOP_MIDDLE_LIMIT)
                 {
                     return _ResourceManager.GetItem<Color>("ProgressColorTopValue");
                 }
-                else if (Device.QualityRateCorrected <= 10)
+                else if (Device.QualityRateCorrected <= Constants.CIRCULAR_PROGRESS_COLOR_LOW_MIDDLE_LIMIT)
                 {
                     return _ResourceManager.GetItem<Color>("ProgressColorLowValue");
                 }
@@ -155,11 +156,11 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
         {
             get
             {
-                if (Device.CycleTimeDeviationCorrected >= 60)
+                if (Device.CycleTimeDeviationCorrected >= Constants.CIRCULAR_PROGRESS_COLOR_TOP_MIDDLE_LIMIT)
                 {
                     return _ResourceManager.GetItem<Color>("ProgressColorTopValue");
                 }
-                else if (Device.CycleTimeDeviationCorrected <= 10)
+                else if (Device.CycleTimeDeviationCorrected <= Constants.CIRCULAR_PROGRESS_COLOR_LOW_MIDDLE_LIMIT)
                 {
                     return _ResourceManager.GetItem<Color>("ProgressColorLowValue");
                 }
@@ -174,11 +175,11 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
         {
             get
             {
-                if (Device.UtilizationCorrected >= 60)
+                if (Device.UtilizationCorrected >= Constants.CIRCULAR_PROGRESS_COLOR_TOP_MIDDLE_LIMIT)
                 {
                     return _ResourceManager.GetItem<Color>("ProgressColorTopValue");
                 }
-                else if (Device.UtilizationCorrected <= 10)
+                else if (Device.UtilizationCorrected <= Constants.CIRCULAR_PROGRESS_COLOR_LOW_MIDDLE_LIMIT)
                 {
                     return _ResourceManager.GetItem<Color>("ProgressColorLowValue");
                 }
@@ -211,7 +212,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
                     _Item = new Device();
                 }
 
-                ((UpdateModelBase)Device).Id = ((UpdateModelBase)newDevice).Id;
+                Device.Id = newDevice.Id;
 
                 if (Device.Name != newDevice.Name)
                 {

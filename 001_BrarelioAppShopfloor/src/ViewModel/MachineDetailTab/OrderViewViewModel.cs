@@ -3,6 +3,7 @@ using System.Linq;
 using Brarelio.App.Shopfloor.BusinessLogic.Helper;
 using Brarelio.App.Shopfloor.BusinessLogic.Model;
 using Brarelio.App.Shopfloor.BusinessLogic.Model.Base;
+using Brarelio.App.Shopfloor.Common;
 using Brarelio.App.Shopfloor.Resource;
 using Brarelio.App.Shopfloor.ViewModel.Base;
 using Xamarin.Forms;
@@ -56,7 +57,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
                 // so 150 of 100 shows 100.
                 if (TargetQuantity.Equals(0)) return 0;
 
-                var result = ((double)Quantity / TargetQuantity) * 100;
+                var result = (Quantity / TargetQuantity) * 100;
                 if (result > 100)
                     result = 100;
                 return result;
@@ -93,9 +94,9 @@ namespace Brarelio.App.Shopfloor.ViewModel.MachineDetailTab
             {
                 // Bands: 60 and above is top, 10 and below is low, anything between is middle;
                 // e.g. 35 gives the middle colour.
-                if (QualityRateCorrected >= 60)
+                if (QualityRateCorrected >= Constants.CIRCULAR_PROGRESS_COLOR_TOP_MIDDLE_LIMIT)
                     return _ResourceManager.GetItem<Color>(nameof(ResourceKeys.ProgressColorTopValue));
-                if (QualityRateCorrected <= 10)
+                if (QualityRateCorrected <= Constants.CIRCULAR_PROGRESS_COLOR_LOW_MIDDLE_LIMIT)
                     return _ResourceManager.GetItem<Color>(nameof(ResourceKeys.ProgressColorLowValue));
                 return _ResourceManager.GetItem<Color>(nameof(ResourceKeys.ProgressColorMiddleValue));
             }
