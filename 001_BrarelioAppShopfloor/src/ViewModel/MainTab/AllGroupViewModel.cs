@@ -183,9 +183,9 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
         /// attached. Only the properties whose data changed raise notifications. Input that is not
         /// a Group is ignored.
         /// </summary>
-        public void Update(UpdateModelBase group)
+        public void Update(UpdateModelBase item)
         {
-            if(group is Group groups)
+            if(item is Group details)
             {
                 if(_Item == null)
                 {
@@ -193,22 +193,22 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
                 }
 
                 // Id is copied unconditionally, because the favourite lookups key on it.
-                Group.Id = groups.Id;
-                if(Group.Name != groups.Name)
+                Group.Id = details.Id;
+                if(Group.Name != details.Name)
                 {
-                    Group.Name = groups.Name;
+                    Group.Name = details.Name;
                 }
 
-                if(!ObservableCollectionComparer<string>.Equal(Group.DeviceIds, groups.DeviceIds))
+                if(!ObservableCollectionComparer<string>.Equal(Group.DeviceIds, details.DeviceIds))
                 {
                     // The incoming collection instance is shared, not copied.
-                    Group.DeviceIds = groups.DeviceIds;
+                    Group.DeviceIds = details.DeviceIds;
                     OnPropertyChanged(nameof(NumOfMachinesInGroup));
                 }
 
-                if(!ObservableCollectionComparer<int>.Equal(Group.ProductionCountHistory, groups.ProductionCountHistory))
+                if(!ObservableCollectionComparer<int>.Equal(Group.ProductionCountHistory, details.ProductionCountHistory))
                 {
-                    Group.ProductionCountHistory = groups.ProductionCountHistory;
+                    Group.ProductionCountHistory = details.ProductionCountHistory;
                     OnPropertyChanged(nameof(NumOfMachineInProduction));
                     OnPropertyChanged(nameof(ColorOfMachineProductionChanges));
                     OnPropertyChanged(nameof(NumOfMachinesChangeProductionLastHour));
@@ -356,9 +356,9 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
                 }
                 else
                 {
-                    foreach (var a in groups)
+                    foreach (var group in groups)
                     {
-                        _Groups.Add(a);
+                        _Groups.Add(group);
                     }
                 }
                 

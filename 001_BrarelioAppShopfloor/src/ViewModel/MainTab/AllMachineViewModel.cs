@@ -132,9 +132,9 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
                     }
                     else
                     {
-                        foreach (var a in devices)
+                        foreach (var device in devices)
                         {
-                            _Devices.Add(a);
+                            _Devices.Add(device);
                         }
                     }
                     

@@ -251,9 +251,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.MainTab
                 return;
             }
 
-            // Zero is the enum's default value here, treated as Favorites; any value other than
-            // zero or AllMachines falls back to AllGroups.
-            if (e == 0)
+            // Any value other than Favorites or AllMachines falls back to AllGroups.
+            if (e == SelectedTabItem.Favorites)
             {
                 CurrentTab = _TappedPages.Where(u => u.Equals(SelectedTabItem.Favorites)).ToList();
                 Refresh();

@@ -163,10 +163,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
 
             // The whole flyout page is recreated with every service, because already built pages
             // keep the texts of the old culture.
-            Page main = _NavigationService.SetMasterPage("FlyoutMenuPage",
+            Application.Current.MainPage = _NavigationService.SetMasterPage("FlyoutMenuPage",
                 _NavigationService, _BusinessService, _SettingsService, _FavoriteSettingService, _DeviceWrapper, _DialogService, _ResourceManager, _LoginManager, _EndPointManager, _ThemeManager, _Environment, _PushNotificationService, _SharedDataPlatform, _SecureStorageHandler);
-
-            Application.Current.MainPage = main;
         }
     }
 }

@@ -57,10 +57,10 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
 
             // The toggles start from the types in the active registration, so the page opens
             // showing what is registered now rather than a stored UI preference.
-            List<NotificationType> lNotificationTypes = _PushNotificationService.ActiveNotificationRegistration.NotificationTypes;
+            List<NotificationType> activeNotificationTypes = _PushNotificationService.ActiveNotificationRegistration.NotificationTypes;
 
             // custom
-            if (lNotificationTypes.Contains(NotificationType.Custom))
+            if (activeNotificationTypes.Contains(NotificationType.Custom))
             {
                 _IsCustomNotificationToggled = true;
             }
@@ -107,55 +107,55 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
             }
 
             // alarm
-            if (lNotificationTypes.Contains(NotificationType.Alarms))
+            if (activeNotificationTypes.Contains(NotificationType.Alarms))
             {
                 _IsAlarmToggled = true;
             }
 
             // cycletime fast
-            if (lNotificationTypes.Contains(NotificationType.CycleTimeFast))
+            if (activeNotificationTypes.Contains(NotificationType.CycleTimeFast))
             {
                 _IsProductionFasterToggled = true;
             }
 
             // cycletime slow
-            if (lNotificationTypes.Contains(NotificationType.CycleTimeSlow))
+            if (activeNotificationTypes.Contains(NotificationType.CycleTimeSlow))
             {
                 _IsProductionSlowerToggled = true;
             }
 
             //machine locked
-            if (lNotificationTypes.Contains(NotificationType.MachineLockTrigger))
+            if (activeNotificationTypes.Contains(NotificationType.MachineLockTrigger))
             {
                 _IsMachineLockedToggled = true;
             }
 
             //order delivery date triggered
-            if (lNotificationTypes.Contains(NotificationType.OrderDeliveryDateExceeds))
+            if (activeNotificationTypes.Contains(NotificationType.OrderDeliveryDateExceeds))
             {
                 _IsOrderDeliveryDateExceedsToggled = true;
             }
 
             //process values
-            if (lNotificationTypes.Contains(NotificationType.ProcessValues))
+            if (activeNotificationTypes.Contains(NotificationType.ProcessValues))
             {
                 _IsProcessValuesToleranceViolationToggled = true;
             }
 
             // runstatus trigger
-            if (lNotificationTypes.Contains(NotificationType.ProductionStatusTrigger))
+            if (activeNotificationTypes.Contains(NotificationType.ProductionStatusTrigger))
             {
                 _IsProductionStateChangedToggled = true;
             }
 
             // progress of orders
-            if (lNotificationTypes.Contains(NotificationType.ProgressOfOrder))
+            if (activeNotificationTypes.Contains(NotificationType.ProgressOfOrder))
             {
                 _IsProgressOfOrdersToggled = true;
             }
 
             // downreason
-            if (lNotificationTypes.Contains(NotificationType.DownReason))
+            if (activeNotificationTypes.Contains(NotificationType.DownReason))
             {
                 _IsDownReasonToggled = true;
             }

@@ -102,7 +102,6 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
 
         private SystemInfoState AnalyseTimstamp()
         {
-            var timestamp = SystemInfo?.ReceivedTimestamp.LocalDateTime;
             // When SystemInfo is null the age is measured from MinValue, which is huge, so the
             // result is Bad. Examples: 5 minutes old gives Ok, 7 gives Warning, 10 or more gives
             // Bad.
@@ -133,15 +132,15 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
 
         private SystemInfoState AnalyseSystemInfo()
         {
-            var timestamp = AnalyseTimstamp();
-            var queueSize = AnalyseQueueSize();
+            var timestampState = AnalyseTimstamp();
+            var queueSizeState = AnalyseQueueSize();
 
             // Takes the worse of the two states. This relies on the SystemInfoState values being
             // ordered Ok < Warning < Bad.
-            if (timestamp > queueSize)
-                return timestamp;
+            if (timestampState > queueSizeState)
+                return timestampState;
 
-            return queueSize;
+            return queueSizeState;
         }
 
         protected override void RefreshData()

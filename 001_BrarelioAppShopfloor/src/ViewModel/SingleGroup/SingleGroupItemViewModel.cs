@@ -48,33 +48,33 @@ namespace Brarelio.App.Shopfloor.ViewModel.SingleGroup
 
         public BarChart Chart => GetChart();
 
-        public void Update(UpdateModelBase singleGroupItem)
+        public void Update(UpdateModelBase item)
         {
-            if (singleGroupItem is SingleGroupItem singleGroup)
+            if (item is SingleGroupItem details)
             {
                 // Update copies field by field into the existing item so bindings on it stay
                 // attached instead of swapping the whole object.
                 _Item ??= new SingleGroupItem();
 
-                SingleGroupItem.Id = singleGroup.Id;
+                SingleGroupItem.Id = details.Id;
 
-                if (SingleGroupItem.ProductionStateName != singleGroup.ProductionStateName)
-                    SingleGroupItem.ProductionStateName = singleGroup.ProductionStateName;
+                if (SingleGroupItem.ProductionStateName != details.ProductionStateName)
+                    SingleGroupItem.ProductionStateName = details.ProductionStateName;
 
-                if (SingleGroupItem.MachinesCount != singleGroup.MachinesCount)
-                    SingleGroupItem.MachinesCount = singleGroup.MachinesCount;
+                if (SingleGroupItem.MachinesCount != details.MachinesCount)
+                    SingleGroupItem.MachinesCount = details.MachinesCount;
 
-                if (SingleGroupItem.TotalMachinesCount != singleGroup.TotalMachinesCount)
-                    SingleGroupItem.TotalMachinesCount = singleGroup.TotalMachinesCount;
+                if (SingleGroupItem.TotalMachinesCount != details.TotalMachinesCount)
+                    SingleGroupItem.TotalMachinesCount = details.TotalMachinesCount;
 
-                if (SingleGroupItem.ProductionStateProduction != singleGroup.ProductionStateProduction)
-                    SingleGroupItem.ProductionStateProduction = singleGroup.ProductionStateProduction;
+                if (SingleGroupItem.ProductionStateProduction != details.ProductionStateProduction)
+                    SingleGroupItem.ProductionStateProduction = details.ProductionStateProduction;
 
                 // The derived values depend only on the history, so they are refreshed only when
                 // its contents differ, not on every update.
-                if (!ObservableCollectionComparer<int>.Equal(SingleGroupItem.ProductionCountHistory, singleGroup.ProductionCountHistory))
+                if (!ObservableCollectionComparer<int>.Equal(SingleGroupItem.ProductionCountHistory, details.ProductionCountHistory))
                 {
-                    SingleGroupItem.ProductionCountHistory = singleGroup.ProductionCountHistory;
+                    SingleGroupItem.ProductionCountHistory = details.ProductionCountHistory;
 
                     OnPropertyChanged(nameof(MachinesChangeProductionLastHourCount));
                     OnPropertyChanged(nameof(ColorOfMachineProductionChanges));

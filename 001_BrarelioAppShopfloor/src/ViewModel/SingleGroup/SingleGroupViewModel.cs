@@ -98,12 +98,12 @@ namespace Brarelio.App.Shopfloor.ViewModel.SingleGroup
                 // so replaced collections stop raising updates and the derived arrays keep
                 // following the current one.
                 if (_SingleGroupItemViewModelsAll != null)
-                    _SingleGroupItemViewModelsAll.CollectionChanged -= BrarelioCollectionView_PropertyChanged;
+                    _SingleGroupItemViewModelsAll.CollectionChanged -= SingleGroupItemViewModelsAll_CollectionChanged;
 
                 _SingleGroupItemViewModelsAll = value;
 
                 if (_SingleGroupItemViewModelsAll != null)
-                    _SingleGroupItemViewModelsAll.CollectionChanged += BrarelioCollectionView_PropertyChanged;
+                    _SingleGroupItemViewModelsAll.CollectionChanged += SingleGroupItemViewModelsAll_CollectionChanged;
 
                 OnPropertyChanged(nameof(SingleGroupItemViewModelsAll));
                 OnPropertyChanged(nameof(SingleGroupItemViewModelsFull));
@@ -111,7 +111,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.SingleGroup
             }
         }
 
-        private void BrarelioCollectionView_PropertyChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        private void SingleGroupItemViewModelsAll_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             OnPropertyChanged(nameof(SingleGroupItemViewModelsFull));
             OnPropertyChanged(nameof(SingleGroupItemViewModelsReduced));
