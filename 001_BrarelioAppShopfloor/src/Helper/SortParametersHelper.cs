@@ -17,7 +17,7 @@ namespace Brarelio.App.Shopfloor.Helper
 
 			// The stored inverse flag decides descending; without a stored value the order is
 			// ascending.
-			var isSortedDesc = Convert.ToBoolean(settingsService.GetPreference("KEY_SORT_ORDER_INVERSE", false));
+			var isSortedDesc = settingsService.GetPreference("KEY_SORT_ORDER_INVERSE", false);
 
 			string field;
 			switch (sortByType)

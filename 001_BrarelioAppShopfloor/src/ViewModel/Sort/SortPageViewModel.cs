@@ -61,8 +61,8 @@ namespace Brarelio.App.Shopfloor.ViewModel.Sort
                     break;
             }
 
-            _SortOrderInverse = Convert.ToBoolean(_SettingsService.GetPreference(KEY_SORT_ORDER_INVERSE, false));
-            _SaveSortSettings = Convert.ToBoolean(_SettingsService.GetPreference(KEY_SAVE_SORT_SETTINGS, false));
+            _SortOrderInverse = _SettingsService.GetPreference(KEY_SORT_ORDER_INVERSE, false);
+            _SaveSortSettings = _SettingsService.GetPreference(KEY_SAVE_SORT_SETTINGS, false);
         }
 
         public bool SortTypeAlphabetically

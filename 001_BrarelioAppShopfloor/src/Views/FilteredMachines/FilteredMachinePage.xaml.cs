@@ -76,7 +76,7 @@ namespace Brarelio.App.Shopfloor.Views.FilteredMachines
 
             // The flag is cleared before reloading, so one change to the sort settings triggers
             // exactly one restart when the page appears.
-            if (Convert.ToBoolean(_SettingsService.GetPreference<bool>("KEY_SORT_SETTINGS_CHANGED", false)))
+            if (_SettingsService.GetPreference<bool>("KEY_SORT_SETTINGS_CHANGED", false))
             {
                 _SettingsService.SavePreference<bool>("KEY_SORT_SETTINGS_CHANGED", false, true);
                 _FilteredMachineViewModel.RefreshCommand.Execute(RefreshType.ForceRestart);

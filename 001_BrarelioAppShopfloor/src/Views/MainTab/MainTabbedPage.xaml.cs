@@ -108,7 +108,7 @@ namespace Brarelio.App.Shopfloor.Views.MainTab
             }
 
             // Refresh if sort settings changed and tab is all machine
-            if (_MainTabbedPageViewModel.CurrentTab.FirstOrDefault() == SelectedTabItem.AllMachines && Convert.ToBoolean(_SettingsService.GetPreference<bool>("KEY_SORT_SETTINGS_CHANGED", false)))
+            if (_MainTabbedPageViewModel.CurrentTab.FirstOrDefault() == SelectedTabItem.AllMachines && _SettingsService.GetPreference<bool>("KEY_SORT_SETTINGS_CHANGED", false))
             {
                 // Resetting sort settings changed flag
                 _SettingsService.SavePreference<bool>("KEY_SORT_SETTINGS_CHANGED", false, true);

@@ -27,7 +27,7 @@ namespace Brarelio.App.Shopfloor.Views.MainTab
             _CurrentSelectedTabItem = (SelectedTabItem)item;
 
      
-            switch ((SelectedTabItem)item)
+            switch (_CurrentSelectedTabItem)
             {
                 case SelectedTabItem.Favorites:
                     // The template is built once and cached; each later content build goes back

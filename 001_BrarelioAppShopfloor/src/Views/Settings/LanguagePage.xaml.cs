@@ -94,16 +94,16 @@ namespace Brarelio.App.Shopfloor.Views.Settings
                     }
                     else
                     {
-                        var checkOtherSwitch = false;
+                        var isAnyToggled = false;
                         foreach (var switchItem in switchList)
                         {
                             var @switch = switchItem as Switch;
                             if (@switch != null && @switch.IsToggled)
                             {
-                                checkOtherSwitch = true;
+                                isAnyToggled = true;
                             }
                         }
-                        if (!checkOtherSwitch)
+                        if (!isAnyToggled)
                         {
                             // Turning off the only active switch is undone here, so one language
                             // always stays selected. This assignment raises Toggled again with
