@@ -88,7 +88,6 @@ namespace Brarelio.App.Shopfloor.FlyoutMenu
 			_LoginManager = loginManager;
 			_DeviceWrapper = deviceWrapper;
 			_ResourceManager = resourceManager;
-			_LoginManager = loginManager;
 			_EndPointManager = endPointManager;
 			_DialogService = dialogService;
 			_ThemeManager = themeManager;
@@ -108,25 +107,25 @@ namespace Brarelio.App.Shopfloor.FlyoutMenu
 		{
 			new FlyoutMenuPageMenuItem
 			{
-				Id = 0,
+				Id = (int)MenuPageMenuItem.Settings,
 				Title = AppResources.SETTINGS,
 				Icon = (string) Application.Current.Resources["IconSettings"]
 			},
 			new FlyoutMenuPageMenuItem
 			{
-				Id = 1,
+				Id = (int)MenuPageMenuItem.Info,
 				Title = AppResources.INFO,
 				Icon = (string) Application.Current.Resources["IconInfo"]
 			},
 			new FlyoutMenuPageMenuItem
 			{
-				Id = 2,
+				Id = (int)MenuPageMenuItem.Help,
 				Title = AppResources.HELP,
 				Icon = (string) Application.Current.Resources["IconHelp"]
 			},
 			new FlyoutMenuPageMenuItem
 			{
-				Id = 3,
+				Id = (int)MenuPageMenuItem.Logout,
 				Title = AppResources.LOGOUT,
 				Icon = (string) Application.Current.Resources["IconLogout"]
 			}
@@ -178,19 +177,19 @@ namespace Brarelio.App.Shopfloor.FlyoutMenu
 				// that, tapping the same item again would be ignored by the Equals check.
 				if (value != null)
 				{
-					if(value.Id ==0)
+					if(value.Id == (int)MenuPageMenuItem.Settings)
 					{
 						_NavigationService.NavigateAsync("SettingsPage", new object[] { _NavigationService, _BusinessService, _SettingsService, _FavoriteSettingService, _DeviceWrapper, _DialogService, _ResourceManager, _LoginManager, _EndPointManager, _ThemeManager, _Environment, _PushNotificationService, _SharedDataPlatform, _SecureStorageHandler }, true);
 					}
-					else if(value.Id == 1)
+					else if(value.Id == (int)MenuPageMenuItem.Info)
 					{
 						_NavigationService.NavigateAsync("InfoPage", new object[] { _NavigationService, _DeviceWrapper }, true);
 					} 
-					else if(value.Id == 2)
+					else if(value.Id == (int)MenuPageMenuItem.Help)
 					{
 						_DeviceWrapper.OpenUri("https://help.example");
 					} 
-					else if(value.Id == 3)
+					else if(value.Id == (int)MenuPageMenuItem.Logout)
 					{
 						_LoginManager.LogoutApp();
 					}
