@@ -100,7 +100,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
             }
         }
 
-        private SystemInfoState AnalyseTimstamp()
+        private SystemInfoState AnalyseTimestamp()
         {
             // When SystemInfo is null the age is measured from MinValue, which is huge, so the
             // result is Bad. Examples: 5 minutes old gives Ok, 7 gives Warning, 10 or more gives
@@ -132,7 +132,7 @@ namespace Brarelio.App.Shopfloor.ViewModel.Settings
 
         private SystemInfoState AnalyseSystemInfo()
         {
-            var timestampState = AnalyseTimstamp();
+            var timestampState = AnalyseTimestamp();
             var queueSizeState = AnalyseQueueSize();
 
             // Takes the worse of the two states. This relies on the SystemInfoState values being
