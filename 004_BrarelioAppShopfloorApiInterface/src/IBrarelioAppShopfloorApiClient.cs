@@ -202,10 +202,10 @@ namespace Brarelio.App.Shopfloor.Api.Interface
         /// <summary>
         /// Deletes the specified group
         /// </summary>
-        /// <param name="siteid">Identifier of the site to which the group belongs</param>
+        /// <param name="siteId">Identifier of the site to which the group belongs</param>
         /// <param name="groupId">Identifier of the group to delete</param>
         /// <returns>The deleted group object, or null when the request fails</returns>
-        HttpResponse<Group> DeleteGroup(string siteid, string groupId);
+        HttpResponse<Group> DeleteGroup(string siteId, string groupId);
 
         /// <summary>
         /// Requests the list of groups registered to the given site
