@@ -45,10 +45,10 @@ namespace Brarelio.App.Shopfloor.Api.Interface.Container
         {
             var hash = 397;
 
-            foreach(var value in InfoLogs ?? Enumerable.Empty<InfoLog>())
+            foreach(var infoLog in InfoLogs ?? Enumerable.Empty<InfoLog>())
             {
                 // A sum ignores element order, as equality does, and a null element adds 0.
-                hash += value?.GetHashCode() ?? default(int);
+                hash += infoLog?.GetHashCode() ?? default(int);
             }
 
             return hash;
