@@ -383,9 +383,9 @@ namespace Brarelio.App.Shopfloor.Api.Client
         }
 
         /// <inheritdoc />
-        public HttpResponse<Group> DeleteGroup(string siteid, string groupId)
+        public HttpResponse<Group> DeleteGroup(string siteId, string groupId)
         {
-            return _apiClient.TryDelete<Group>($"sites/{siteid}/groups/{groupId}");
+            return _apiClient.TryDelete<Group>($"sites/{siteId}/groups/{groupId}");
         }
 
         /// <inheritdoc />
