@@ -207,9 +207,9 @@ namespace Brarelio.App.Shopfloor.BusinessLogic
                 }
                 else
                 {
-                    var statesResponse = _ApiClient.GetDeviceState(_SiteId, deviceResponse.Data.DeviceStatusId);
-                    _BrarelioShopFloorResponseHandler.CheckResponse(statesResponse);
-                    deviceState = statesResponse.Data;
+                    var deviceStateResponse = _ApiClient.GetDeviceState(_SiteId, deviceResponse.Data.DeviceStatusId);
+                    _BrarelioShopFloorResponseHandler.CheckResponse(deviceStateResponse);
+                    deviceState = deviceStateResponse.Data;
                 }
 
                 ProductionState productionState;
@@ -219,9 +219,9 @@ namespace Brarelio.App.Shopfloor.BusinessLogic
                 }
                 else
                 {
-                    var statesResponse = _ApiClient.GetProductionState(_SiteId, deviceResponse.Data.ProductionStateId);
-                    _BrarelioShopFloorResponseHandler.CheckResponse(statesResponse);
-                    productionState = statesResponse.Data;
+                    var productionStateResponse = _ApiClient.GetProductionState(_SiteId, deviceResponse.Data.ProductionStateId);
+                    _BrarelioShopFloorResponseHandler.CheckResponse(productionStateResponse);
+                    productionState = productionStateResponse.Data;
                 }
 
                 DowntimeReason downreason;
@@ -234,9 +234,9 @@ namespace Brarelio.App.Shopfloor.BusinessLogic
                 }
                 else
                 {
-                    var statesResponse = _ApiClient.GetDowntimeReason(_SiteId, deviceResponse.Data.DownreasonId);
-                    _BrarelioShopFloorResponseHandler.CheckResponse(statesResponse);
-                    downreason = statesResponse.Data;
+                    var downtimeReasonResponse = _ApiClient.GetDowntimeReason(_SiteId, deviceResponse.Data.DownreasonId);
+                    _BrarelioShopFloorResponseHandler.CheckResponse(downtimeReasonResponse);
+                    downreason = downtimeReasonResponse.Data;
                 }
 
                 // The order request runs after CheckResponse. An unsuccessful response that gets
@@ -276,19 +276,19 @@ namespace Brarelio.App.Shopfloor.BusinessLogic
                 _BrarelioShopFloorResponseHandler.CheckResponse(deviceResponse);
                 if (deviceResponse.Data?.Content != null)
                 {
-                    var deviceStateCountDictionary = new Dictionary<string, int>();
+                    var productionStateCountDictionary = new Dictionary<string, int>();
                     foreach (var device in deviceResponse.Data.Content)
                     {
                         // Counts devices per production state id. A null state id would throw
                         // here, since Dictionary does not accept null keys.
-                        if (deviceStateCountDictionary.ContainsKey(device.ProductionStateId))
+                        if (productionStateCountDictionary.ContainsKey(device.ProductionStateId))
                         {
-                            deviceStateCountDictionary[device.ProductionStateId] =
-                                deviceStateCountDictionary[device.ProductionStateId] + 1;
+                            productionStateCountDictionary[device.ProductionStateId] =
+                                productionStateCountDictionary[device.ProductionStateId] + 1;
                         }
                         else
                         {
-                            deviceStateCountDictionary.Add(device.ProductionStateId, 1);
+                            productionStateCountDictionary.Add(device.ProductionStateId, 1);
                         }
                     }
 
@@ -314,7 +314,7 @@ namespace Brarelio.App.Shopfloor.BusinessLogic
 
                     // Counts for state ids absent from the master list are dropped, so per-state
                     // counts can add up to less than the total.
-                    foreach (var entry in deviceStateCountDictionary)
+                    foreach (var entry in productionStateCountDictionary)
                     {
                         var item = list.FirstOrDefault(x => x.Id == entry.Key);
                         if (item != null)
@@ -446,9 +446,9 @@ namespace Brarelio.App.Shopfloor.BusinessLogic
         /// </summary>
         public bool DeleteAzureHubRegistration(string notificationId)
         {
-            var notificationIdResponse = _ApiClient.DeleteNotification(_SiteId, notificationId);
+            var deleteResponse = _ApiClient.DeleteNotification(_SiteId, notificationId);
 
-            if (notificationIdResponse.IsSuccessful)
+            if (deleteResponse.IsSuccessful)
             {
                 return true;
             }
@@ -473,20 +473,20 @@ namespace Brarelio.App.Shopfloor.BusinessLogic
 
         public List<LocalizedCustomNotificationType> GetCustomNotificationTypes(string languageCode = null)
         {
-            var customNotificationTypes =
+            var customNotificationTypesResponse =
                 _ApiClient.GetCustomNotificationTypes(_SiteId, languageCode);
-            _BrarelioShopFloorResponseHandler.CheckResponse(customNotificationTypes);
+            _BrarelioShopFloorResponseHandler.CheckResponse(customNotificationTypesResponse);
 
             var result = new List<LocalizedCustomNotificationType>();
 
-            if (customNotificationTypes.Data != null)
+            if (customNotificationTypesResponse.Data != null)
             {
-                foreach (var nt in customNotificationTypes.Data)
+                foreach (var notificationType in customNotificationTypesResponse.Data)
                 {
                     var item = new LocalizedCustomNotificationType()
                     {
-                        Key = nt.Key,
-                        LocalizedValue = nt.LocalizedValue
+                        Key = notificationType.Key,
+                        LocalizedValue = notificationType.LocalizedValue
                     };
 
                     result.Add(item);
