@@ -49,12 +49,12 @@ namespace Brarelio.App.Shopfloor.BusinessLogic.Model.NotificationRegistration
             InfoLogTypes = new List<InfoLogType>();
             foreach (var infoLogType in notification.InfoLogTypes)
             {
-                InfoLogType tempInfoLogType;
+                InfoLogType parsedInfoLogType;
                 // Case-sensitive parse; names that do not match an InfoLogType member exactly are
                 // skipped silently.
-                if (Enum.TryParse<InfoLogType>(infoLogType, false, out tempInfoLogType))
+                if (Enum.TryParse<InfoLogType>(infoLogType, false, out parsedInfoLogType))
                 {
-                    InfoLogTypes.Add(tempInfoLogType);
+                    InfoLogTypes.Add(parsedInfoLogType);
                 }
             }
             CustomNotificationTypes = notification.CustomNotificationTypes;
