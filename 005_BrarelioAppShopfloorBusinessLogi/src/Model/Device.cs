@@ -506,7 +506,7 @@ namespace Brarelio.App.Shopfloor.BusinessLogic.Model
 
         /// <summary>
         /// Groups is not part of the comparison, so two devices differing only in groups count as
-        /// equal. No GetHashCode override is visible here, so equal devices may still hash
+        /// equal. Device does not override GetHashCode, so equal devices may still hash
         /// differently.
         /// </summary>
         public bool Equals(Device other)
